@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+
+using DeltaDNA;
+using VelteNor.Analytics.Objects;
+using UnityEngine;
+
+namespace VelteNor.Analytics.Events
+{
+	/// <summary>
+	/// Records that the player quit a run from the pause screen and forwards it to DeltaDNA as
+	/// "missionAbandoned".
+	/// </summary>
+	public class RunPauseQuitEvent : GenericEvent
+	{
+		public RunPauseQuitEvent() : base("run_pause_quit")
+		{
+			MetaData.Populate(analyticsRecord);
+			PlayerState.Populate(analyticsRecord);
+			RunState.Populate(analyticsRecord);
+			MapNode.Populate(analyticsRecord);
+
+			try
+			{
+				Dictionary<string, object> data = analyticsRecord.GetData();
+
+				// The sentinel -9999999 appears in the mission name when the node ID is missing.
+				int node_id_at_setup_time = -9999999;
+				if (data.ContainsKey("node_id"))
+				{ node_id_at_setup_time = (int) data["node_id"]; }
+
+				int was_tutorial_node_at_setup_time = 0;
+				if (data.ContainsKey("is_tutorial_node"))
+				{ was_tutorial_node_at_setup_time = (int) data["is_tutorial_node"]; }
+
+				int currentUserScore = -1;
+				if (data.ContainsKey("current_score"))
+				{ currentUserScore = (int) data["current_score"]; }
+
+				EventBuilder dataBuilder = new EventBuilder()
+												.AddParam("missionName",  "Map Node " + node_id_at_setup_time)
+												.AddParam("missionID",  "Map Node " + node_id_at_setup_time)
+												.AddParam("isTutorial",  (was_tutorial_node_at_setup_time == 1) ? true : false)
+												.AddParam("terminationReason",  "run pause quit")
+												.AddParam("userScore",   currentUserScore);
+				PopulateDeltaDNAEventBuilder(dataBuilder);
+
+				if (KillSwitch.deltadnaTelemetryLevel >= KillSwitch.STANDARD_TELEMETRY)
+				{ Singleton<DDNA>.Instance.RecordEvent("missionAbandoned", dataBuilder); }
+			}
+			catch (Exception)
+			{ Debug.Log("BAD STUFF HAPPENED WHEN TRYING TO SEND DDNA SOME TELEMETRY"); }
+		}
+	}
+}
