@@ -1,0 +1,7 @@
+/// <summary>
+/// Layer numbers of the game's objects.
+/// </summary>
+public enum Layer
+{
+	Player = 8,
+}

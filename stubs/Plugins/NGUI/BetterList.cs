@@ -1,0 +1,23 @@
+// Stand-in for NGUI's BetterList<T>: a growable array whose size field callers may shrink themselves.
+using System;
+
+public class BetterList<T>
+{
+	public T[] buffer = new T[8];
+	public int size = 0;
+
+	public T this[int i]
+	{
+		get { return buffer[i]; }
+		set { buffer[i] = value; }
+	}
+
+	public void Add(T item)
+	{
+		if (size == buffer.Length)
+		{
+			Array.Resize(ref buffer, buffer.Length * 2);
+		}
+		buffer[size++] = item;
+	}
+}

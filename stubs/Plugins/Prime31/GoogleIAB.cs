@@ -1,0 +1,22 @@
+// Stand-in for prime31's Google In-App Billing purchase record and consume call (billing service, not rebuilt).
+public class GooglePurchase
+{
+	public enum GooglePurchaseState
+	{
+		Purchased,
+		Canceled,
+		Refunded
+	}
+
+	public string productId;
+	public string orderId;
+	public GooglePurchaseState purchaseState;
+}
+
+public static class GoogleIAB
+{
+	public static void consumeProduct(string sku)
+	{
+		IAP.Consume(sku);
+	}
+}
