@@ -44,12 +44,19 @@ public static class Program
 		steps = steps.OrderBy(s => s.Key).ToList();
 
 		Scenes.RegisterAll();
+		Console.WriteLine("SCENE " + scene);
 		EngineHost.LoadScene(scene);
 
 		float start = Time.realtimeSinceStartup;
 		int next = 0;
+		string level = scene;
 		while (Time.realtimeSinceStartup - start < seconds)
 		{
+			if (Application.loadedLevelName != level)
+			{
+				level = Application.loadedLevelName;
+				Console.WriteLine("SCENE " + level);
+			}
 			while (next < steps.Count && steps[next].Key <= Time.realtimeSinceStartup - start)
 			{
 				Apply(steps[next++].Value);

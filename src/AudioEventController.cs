@@ -66,7 +66,7 @@ public class AudioEventController : MonoSingleton<AudioEventController>
             }
             chunkAudio = m_frontendMusicManagerScript.m_currentAudio;
         }
-        else if (Track.HasInstance())
+        else if (Track.HasInstance() && Track.inst.currentChunk != null)
         {
             chunkAudio = Track.inst.currentChunk.chunkAudio;
         }

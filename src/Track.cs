@@ -121,7 +121,7 @@ public class Track : MonoSingleton<Track>
 	{
 		get
 		{
-			return m_kits != null ? m_kits[m_firstKitIndex].chunk : null;
+			return m_kits != null && m_kits[m_firstKitIndex] != null ? m_kits[m_firstKitIndex].chunk : null;
 		}
 	}
 

@@ -88,7 +88,7 @@ namespace UnityEngine
 		public Transform Find(string name)
 		{
 			Transform t = this;
-			foreach (string part in name.Split('/'))
+			foreach (string part in name.Split('/', System.StringSplitOptions.RemoveEmptyEntries))
 			{
 				Transform next = null;
 				foreach (Transform child in t.m_children)

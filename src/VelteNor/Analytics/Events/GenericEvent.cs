@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 
 using DeltaDNA;
 using VelteNor.Analytics.Objects;
@@ -9,7 +8,7 @@ namespace VelteNor.Analytics.Events
 {
 	/// <summary>
 	/// Base of the analytics events: a named record of fields. The DeltaDNA event is recorded by each
-	/// event itself; Send writes the record to the game's own telemetry log.
+	/// event itself; Send delivers the record to the game's own telemetry log (sentEvents).
 	/// </summary>
 	public abstract class GenericEvent
 	{
@@ -34,10 +33,7 @@ namespace VelteNor.Analytics.Events
 			{ return; }
 
 			sentEvents.Add(this);
-			StringBuilder line = new StringBuilder("Telemetry " + eventName + ":");
-			foreach (KeyValuePair<string, object> field in analyticsRecord.GetData())
-			{ line.Append(" " + field.Key + "=" + field.Value); }
-			Debug.Log(line.ToString());
+			Debug.Log("Telemetry sent: " + eventName + " (" + analyticsRecord.GetData().Count + " fields)");
 		}
 	}
 }
