@@ -142,7 +142,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The scene, and in a run what the HUD shows: distance, score, coins, multiplier, lane, alive.
+	/// The scene, in a run what the HUD shows (distance, score, coins, multiplier, lane, alive), in
+	/// the front end the panel on screen.
 	/// </summary>
 	public static string State()
 	{
@@ -154,6 +155,10 @@ public static class Program
 			state += string.Format(CultureInfo.InvariantCulture,
 				" distance={0:0.0} score={1} coins={2} multiplier={3} lane={4} alive={5}",
 				Track.inst.distance, stats.score, stats.coins, stats.effectiveMultiplier, player.GetCurrentLane(), !player.killed);
+		}
+		if (PanelController.Instance != null && PanelController.Instance.CurrentPanel != null)
+		{
+			state += " panel=" + PanelController.Instance.CurrentPanel.name;
 		}
 		return state;
 	}

@@ -10,7 +10,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	const float KitLength = 60f;
-	const float LaneWidth = Track.LaneWidth * 3f;
+	const float TrackWidth = Track.LaneWidth * 3f;
 
 	static void BuildRun(bool tutorial)
 	{
@@ -30,6 +30,7 @@ public static partial class Scenes
 		cameraObject.AddComponent<Camera>();
 		cameraObject.AddComponent<FollowCameraController>();
 		cameraObject.AddComponent<CameraFade>();
+		// ShieldPowerup and Enemy are internal to the game's assembly, so they are added by name.
 		Make("Shield").AddComponent("ShieldPowerup");
 
 		Track track = Make<Track>("Track");
@@ -235,7 +236,7 @@ public static partial class Scenes
 		((Vehicle)car).speed = 10f;
 		((Vehicle)car).direction = Vehicle.Direction.Back;
 		Component enemy = Item<Animator>("Enemy", 1f, 0f);
-		Box(enemy.gameObject, new Vector3(0f, 0f, 6f), new Vector3(3f, 3f, 12f), true);
+		Box(enemy.gameObject, new Vector3(0f, 0f, 6f), new Vector3(3f, 2.5f, 12f), true);
 		enemy.gameObject.AddComponent<EffectLocator>().effectPrefab = Effect("EnemyFire", 1f);
 		Set(enemy.gameObject.AddComponent("Enemy"), "m_bounds", new Bounds(Vector3.zero, new Vector3(3f, 3f, 3f)));
 		Component bar = Item<Slide>("SlideBar", 3f, 0f);
@@ -310,7 +311,7 @@ public static partial class Scenes
 		// input off and the fade out that ends it.
 		Component Trigger<T>(string name) where T : Component
 		{
-			return Item<T>(name, 1f, LaneWidth);
+			return Item<T>(name, 1f, TrackWidth);
 		}
 		Component Gesture(PickupPopupTouchGesture.GestureTypes type)
 		{
@@ -353,7 +354,7 @@ public static partial class Scenes
 		Place(end.transform, Trigger<PickupDisablePlayerInput>("DisableInput"), 10f);
 		Place(end.transform, Trigger<PickupFadeOutAndQuit>("FadeOutAndQuit"), 40f);
 
-		EngineHost.RegisterResource(GameMode.TutorialChunkPath, Chunk("Tutorial", new List<TrackKit> { swipes, moves, rewards, end }, Kit("Tutorial Transition"), TrackChunkDifficulty.Easy, ChunkScenery.BF, "Pop Dash", "Tutorial", 120f));
+		EngineHost.RegisterResource(GameMode.TutorialChunkPath, Chunk("Tutorial", new List<TrackKit> { swipes, pickups, moves, stream, rewards, pickups, stream, end }, Kit("Tutorial Transition"), TrackChunkDifficulty.Easy, ChunkScenery.BF, "House Band", "Tutorial", 120f));
 	}
 
 	static TrackChunk Chunk(string name, List<TrackKit> kits, TrackKit transitionKit, TrackChunkDifficulty difficulty, ChunkScenery scenery, string artist, string title, float bpm)
@@ -395,14 +396,14 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A pooled on-track prefab carrying T, at height y, with a trigger box width wide (none for 0).
+	/// A pooled on-track prefab carrying T, at height y, with a trigger box width wide (none for 0);
+	/// returns T.
 	/// </summary>
 	static Component Item<T>(string name, float y, float width) where T : Component
 	{
 		GameObject prefab = EngineHost.Prefab(name);
 		prefab.transform.localPosition = new Vector3(0f, y, 0f);
-		OnTrackPrefab onTrackPrefab = prefab.GetComponent<OnTrackPrefab>() ?? prefab.AddComponent<OnTrackPrefab>();
-		onTrackPrefab.pool = new Pool();
+		prefab.AddComponent<OnTrackPrefab>().pool = new Pool();
 		prefab.AddComponent<MeshRenderer>().sharedMaterial = Mat(name);
 		if (width > 0f)
 		{
@@ -425,7 +426,7 @@ public static partial class Scenes
 	static Component BeatSwipePrefab(BeatSwipe.Direction direction)
 	{
 		BeatSwipe swipe = (BeatSwipe)Item<BeatSwipe>("BeatSwipe " + direction, 0f, 0f);
-		Box(swipe.gameObject, new Vector3(0f, 1f, 0f), new Vector3(LaneWidth, 3f, 8f), true);
+		Box(swipe.gameObject, new Vector3(0f, 1f, 0f), new Vector3(TrackWidth, 3f, 8f), true);
 		swipe.direction = direction;
 		swipe.m_arrow = Make<MeshRenderer>("Arrow", swipe.transform, 0f, 2f).transform;
 		swipe.m_arrow.GetComponent<MeshRenderer>().sharedMaterial = Mat("Arrow " + direction);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps deactivated clones of prefabs for reuse. Instantiate hands back a kept clone of that
-/// prefab, reactivated, or makes a new one that points back at this pool; Destroy deactivates a
+/// prefab, reactivated and awoken again, or makes a new one that points back at this pool; Destroy deactivates a
 /// clone and keeps it.
 /// </summary>
 public class Pool
@@ -23,6 +23,7 @@ public class Pool
 				if (kept != null)
 				{
 					kept.gameObject.SetActive(true);
+					kept.gameObject.BroadcastMessage("Awake", SendMessageOptions.DontRequireReceiver);
 					return kept;
 				}
 			}
