@@ -44,6 +44,8 @@ public static class Program
 		steps = steps.OrderBy(s => s.Key).ToList();
 
 		Scenes.RegisterAll();
+		// The player's Facebook friends, with the score Facebook holds for each (level << 25 | score).
+		FB.SetFriends(("100000000000002", "Ann Lee", (3L << 25) | 12345), ("100000000000003", "Bob", (1L << 25) | 800));
 		Console.WriteLine("SCENE " + scene);
 		EngineHost.LoadScene(scene);
 
@@ -138,12 +140,14 @@ public static class Program
 		{
 			return b;
 		}
-		return arg;
+		// A button that passes an object (a popup to dismiss) names it.
+		GameObject go = GameObject.Find(arg);
+		return go != null ? (object)go : arg;
 	}
 
 	/// <summary>
 	/// The scene, in a run what the HUD shows (distance, score, coins, multiplier, lane, alive), in
-	/// the front end the panel on screen.
+	/// the front end the panel on screen, the coins and diamonds banked and the leaderboard rows shown.
 	/// </summary>
 	public static string State()
 	{
@@ -159,6 +163,16 @@ public static class Program
 		if (PanelController.Instance != null && PanelController.Instance.CurrentPanel != null)
 		{
 			state += " panel=" + PanelController.Instance.CurrentPanel.name;
+		}
+		if (PanelController.Instance != null)
+		{
+			state += " bank=" + SaveGame.GetRegularCurrencyNumber() + "c/" + SaveGame.GetPremiumCurrencyNumber() + "d";
+		}
+		LeaderboardEntry[] rows = UnityEngine.Object.FindObjectsOfType<LeaderboardEntry>();
+		if (rows.Length > 0)
+		{
+			state += " leaderboard=[" + string.Join("; ", rows.OrderByDescending(r => r.transform.localPosition.y)
+				.Select(r => r.RankingLabel.text + " " + r.NameLabel.text + " " + r.ScoreLabel.text)) + "]";
 		}
 		return state;
 	}

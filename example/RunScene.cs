@@ -51,6 +51,8 @@ public static partial class Scenes
 		Make<AudioManager>("AudioManager").categorySettings = new AudioCategorySettings[] { new AudioCategorySettings(), new AudioCategorySettings(), new AudioCategorySettings(), new AudioCategorySettings() };
 		Make<SpawnAnimationManager>("SpawnAnimationManager");
 		Make<RoadieBoxManager>("RoadieBoxManager");
+		// Makes Play Games the platform that the run's achievements (finished tutorial, beat-swipe streak) reach.
+		Make<Achievements>("Achievements");
 		Make<AudioEventController>("AudioEventController");
 		Make<DeleteWhenRunStarts>("Tap To Start");
 
@@ -222,7 +224,11 @@ public static partial class Scenes
 		Component themed = Item<ThemedPickup>("ThemedPickup", 1f, 1.5f);
 		Component doubler = Item<MultiplierDoublerPickup>("MultiplierDoubler", 1f, 1.5f);
 		Component roadieBox = Item<RoadieBoxPickup>("RoadieBox", 1f, 1.5f);
-		Component glider = Item<GliderPickup>("Glider", 2.5f, 1.5f);
+		// The glider hangs high: a ramp's forced jump carries the runner up into it.
+		Component glider = Item<GliderPickup>("Glider", 6.5f, 1.5f);
+		Component ramp = Item<JumpTrigger>("Ramp", 0f, TrackWidth);
+		((JumpTrigger)ramp).jumpHeight = 6f;
+		((JumpTrigger)ramp).jumpTime = 0.6f;
 		Component glideRing = Item<MusicRingPickup>("GlideRing", 1f, 1.5f);
 		Make<GlidingTargetPositioner>("Target", glideRing.transform);
 		Component[] beatSwipes = new Component[5];
@@ -273,12 +279,24 @@ public static partial class Scenes
 
 		TrackKit hazards = Kit("Kit Hazards");
 		Place(hazards.transform, car, 8f);
+		Place(hazards.transform, ramp, 12f);
 		Place(hazards.transform, glider, 20f);
 		Place(hazards.transform, glideRing, 32f);
 		Place(hazards.transform, bar, 42f);
 		Place(hazards.transform, enemy, 54f);
 
 		TrackKit transition = Kit("Transition");
+		// Boomboxes throw the runner from one to the next: centre, left lane, centre.
+		Boombox[] boomboxes = new Boombox[3];
+		for (int i = 0; i < boomboxes.Length; i++)
+		{
+			boomboxes[i] = Make<Boombox>("Boombox " + i, transition.transform, i == 1 ? Track.LaneWidth : 0f, 0.5f, -10f - 15f * i);
+			Box(boomboxes[i].gameObject, Vector3.zero, new Vector3(2f, 1f, 2f), true);
+			if (i > 0)
+			{
+				boomboxes[i - 1].next = boomboxes[i];
+			}
+		}
 		List<TrackKit> kits = new List<TrackKit> { pickups, stream, hazards, pickups, stream, hazards };
 
 		// One chunk prefab per song, difficulty and scenery of the chunk list, where GameMode

@@ -16,7 +16,9 @@ public class AudioEventEmissive : MonoBehaviour
         if (sm_controllersGo == null)
         {
             // One static host object for all controllers, created by the first instance to wake.
+            // A scene load destroys it with its controllers, so their table starts over.
             sm_controllersGo = new GameObject("Audio Event Emissive Controllers");
+            sm_controllers.Clear();
         }
 
         // The key works out to 22103 + 31*frequency + offset. (1,0) gives 22134, as does (0,31),

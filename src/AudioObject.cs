@@ -28,6 +28,7 @@ public class AudioObject : MonoBehaviour
 	public void ApplyCategorySettings(AudioCategorySettings settings)
 	{
 		source.volume = settings.volume;
+		source.bypassListenerEffects = settings.bypassListenerEffects;
 	}
 
 	public void Play(AudioClip clip, float volume)

@@ -403,6 +403,8 @@ public class CoinStreamOnTrack : OnTrack
 			StatsManager.inst.TriggerEvent(StatsEventType.CoinStreamComplete, (int)(Time.time - m_startTime + 1));
 			// Set texture edges
 			StartCoroutine(lastNode.SetTextureStateFade(CoinStreamTextureState.Enabled, enableFadeTime));
+			// Completed: Update and FixedUpdate stop here too, so a later jump does not fail it.
+			m_overlayLineRenderer = null;
 		}
 	}
 

@@ -66,7 +66,7 @@ public class LeaderboardPanel : PanelBase
 	{
 		foreach(LeaderboardEntry entry in this.Entries)
 		{
-			if (entry != null)
+			if (entry != null && entry.UserData == user)
 			{
 				entry.PhotoTexture.mainTexture = texture;
 				break;

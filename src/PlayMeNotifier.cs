@@ -58,9 +58,22 @@ public class PlayMeNotifier : MonoSingleton<PlayMeNotifier>
 
 	private void ScheduleLocalNotification(int delayHours)
 	{
+		LocalNotification notification = new LocalNotification();
+		notification.fireDate = System.DateTime.Now.AddHours(delayHours);
+		notification.alertBody = GetLocalNotificationText();
+		NotificationServices.ScheduleLocalNotification(notification);
 	}
 
 	void OnApplicationPause(bool pauseStatus)
 	{
+		// Reminders are for a player who left: back in the game, the pending ones are dropped.
+		NotificationServices.CancelAllLocalNotifications();
+		if (pauseStatus)
+		{
+			foreach (int hours in m_intervals)
+			{
+				ScheduleLocalNotification(hours);
+			}
+		}
 	}
 }

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the roadie boxes collected in a run, each with a prize drawn from prizeTable, until they
-/// are opened.
+/// Keeps the roadie boxes collected in a run, each with a prize drawn from prizeTable.
 /// </summary>
 public class RoadieBoxManager : MonoBehaviour
 {
@@ -35,19 +34,7 @@ public class RoadieBoxManager : MonoBehaviour
 	public void AddAPrize()
 	{
 		RoadieBoxPrize drawn = prizeTable[VelteNorRandom.Range(0, prizeTable.Length)];
-		prizes.Add(new RoadieBoxPrize { type = RoadieBoxPrize.RoadieBoxType.Regular, item = drawn.item, amount = drawn.amount });
+		prizes.Add(drawn);
 		Debug.Log("Roadie box collected (" + prizes.Count + "): " + drawn.amount + " " + drawn.item);
-	}
-
-	/// <summary>
-	/// The open button of the run's results: opens every box collected.
-	/// </summary>
-	public void OpenPrizes()
-	{
-		foreach (RoadieBoxPrize prize in prizes)
-		{
-			prize.Open();
-		}
-		prizes.Clear();
 	}
 }

@@ -170,6 +170,7 @@ public class StatsManager : MonoSingleton<StatsManager>
 		beatSwipeSuccesses++;
 		beatSwipeStreak++;
 		longestBeatSwipeStreak = Mathf.Max(longestBeatSwipeStreak, beatSwipeStreak);
+		Debug.Log("StatsManager: beat swipe " + beatSwipe.direction + " passed, streak " + beatSwipeStreak);
 		IncrementMultiplier();
 		UpdateScorePopupCounter(beatSwipeScore);
 
@@ -184,6 +185,7 @@ public class StatsManager : MonoSingleton<StatsManager>
 	public void OnBeatSwipeFail(BeatSwipe beatSwipe)
 	{
 		beatSwipeFails++;
+		Debug.Log("StatsManager: beat swipe " + beatSwipe.direction + " failed");
 		beatSwipeStreak = 0;
 		SetMultiplier(1);
 	}
@@ -203,7 +205,6 @@ public class StatsManager : MonoSingleton<StatsManager>
 	public void AddGliderTimesUsed()
 	{
 		gliderTimesUsed++;
-		Achievements.UpdateIncrementalAchievement(Achievements.m_achievementParagliderTotalUses, 1);
 	}
 
 	public void AddSlideUnderObstacles()

@@ -31,6 +31,7 @@ public class TrackChunk : MonoBehaviour
 	public TrackChunk nextChunk;
 
 	float m_skyFadeTime = -1f;
+	bool m_announced;
 
 	void Awake()
 	{
@@ -53,6 +54,14 @@ public class TrackChunk : MonoBehaviour
 
 	void Update()
 	{
+		// Track counts the chunk into SaveGame's chunks-this-run as it marks it entered.
+		if (entered && !m_announced)
+		{
+			m_announced = true;
+			Debug.Log(string.Format("Track: chunk {0}: {1} - {2} ({3}, {4}), speed {5}", SaveGame.GetChunksThisRun() + 1,
+				chunkAudio.artist, chunkAudio.title, difficulty, scenery, playerSpeed));
+		}
+
 		// The sky changes when the runner reaches this chunk, not when it is loaded ahead.
 		if (m_skyFadeTime >= 0f && entered)
 		{

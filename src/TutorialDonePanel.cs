@@ -2,8 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The panel that closes the tutorial: it appears once the fade has finished, and its continue
-/// button takes the player to the front end.
+/// The panel that closes the tutorial: it appears once the fade has finished.
 /// </summary>
 public class TutorialDonePanel : MonoBehaviour
 {
@@ -42,10 +41,5 @@ public class TutorialDonePanel : MonoBehaviour
 		}
 		NGUITools.SetActive(panel, true);
 		Debug.Log("Tutorial done panel shown");
-	}
-
-	public void Continue()
-	{
-		MonoSingleton<Game>.inst.QuitToFrontend();
 	}
 }

@@ -13,7 +13,7 @@ public class UIDailyAwardsController : MonoBehaviour
 	public UILabel rewardLabel;
 
 	/// <summary>
-	/// True, with the day's award saved for Collect, on the first call of a new day; false when
+	/// True, with the day's award saved, on the first call of a new day; false when
 	/// today has already been counted.
 	/// </summary>
 	public bool CheckForUnlockedReward()
@@ -43,18 +43,5 @@ public class UIDailyAwardsController : MonoBehaviour
 		}
 		Debug.Log("Daily award unlocked: day " + (day + 1) + ", " + coinsPerDay[day] + " coins, " + gemsPerDay[day] + " gems");
 		return true;
-	}
-
-	/// <summary>
-	/// The collect button: grants the unlocked award once and goes on to the map.
-	/// </summary>
-	public void Collect()
-	{
-		MonoSingleton<StatsManager>.inst.AddTotalCoins(SaveGame.GetLastDailyAwardCoins());
-		MonoSingleton<StatsManager>.inst.AddTotalDiamonds(SaveGame.GetLastDailyAwardGems());
-		MonoSingleton<StatsManager>.inst.SaveCurrencyNow();
-		SaveGame.SetLastDailyAwardCoins(0);
-		SaveGame.SetLastDailyAwardGems(0);
-		PanelController.Instance.ShowMapPanel();
 	}
 }

@@ -47,6 +47,7 @@ namespace PlayFab
             result.PlayFabId = account.PlayFabId;
             result.SessionTicket = account.PlayFabId + "-" + (++m_ticketCount).ToString("X8");
             result.NewlyCreated = created;
+            UnityEngine.Debug.Log("PlayFab: device " + request.AndroidDeviceId + " logged in as " + account.PlayFabId + (created ? " (new account)" : ""));
             resultCallback(result);
         }
 
@@ -62,6 +63,7 @@ namespace PlayFab
                 return;
             }
             m_session.FacebookToken = request.AccessToken;
+            UnityEngine.Debug.Log("PlayFab: " + m_session.PlayFabId + " linked to Facebook");
             resultCallback(new LinkFacebookAccountResult());
         }
 

@@ -250,11 +250,15 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_objects.ToArray())
+			// A second pass destroys what an OnDestroy made (e.g. a singleton's inst created again).
+			for (int pass = 0; pass < 2; pass++)
 			{
-				if (!go.m_destroyed && go.transform.m_parent == null)
+				foreach (GameObject go in s_objects.ToArray())
 				{
-					DestroyNow(go);
+					if (!go.m_destroyed && go.transform.m_parent == null)
+					{
+						DestroyNow(go);
+					}
 				}
 			}
 			s_objects.Clear();

@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plugin's social platform (game service, not rebuilt): signs in a local player and keeps every reported score and achievement in memory.
+// Stand-in for the Google Play Games plugin's social platform (game service, not rebuilt): signs in a local player and keeps every reported score and achievement in memory and logs each achievement report.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,6 +48,7 @@ namespace GooglePlayGames
 				int total;
 				achievementSteps.TryGetValue(achievementID, out total);
 				achievementSteps[achievementID] = total + steps;
+				Debug.Log("PlayGames: achievement " + achievementID + " +" + steps);
 			}
 			if (callback != null)
 			{
@@ -63,6 +64,7 @@ namespace GooglePlayGames
 				double previous;
 				achievementProgress.TryGetValue(achievementID, out previous);
 				achievementProgress[achievementID] = Math.Max(previous, progress);
+				Debug.Log("PlayGames: achievement " + achievementID + " at " + progress + "%");
 			}
 			if (callback != null)
 			{

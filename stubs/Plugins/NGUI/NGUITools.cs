@@ -1,4 +1,4 @@
-// Stand-in for NGUI's NGUITools helpers the scripts call.
+// Stand-in for NGUI's NGUITools helpers the scripts call; logs each widget shown or hidden, as a player would see it.
 using UnityEngine;
 
 public static class NGUITools
@@ -7,6 +7,10 @@ public static class NGUITools
 	{
 		if (go != null)
 		{
+			if (go.activeSelf != state)
+			{
+				Debug.Log("NGUI: " + go.name + (state ? " shown" : " hidden"));
+			}
 			go.SetActive(state);
 		}
 	}

@@ -85,7 +85,9 @@ public static class IAP
 
 	public static void restoreCompletedTransactions(Action<string> completionHandler)
 	{
-		foreach (GooglePurchase purchase in androidPurchasedItems)
+		List<GooglePurchase> owned = androidPurchasedItems;
+		Debug.Log("IAP: restoring " + owned.Count + " owned purchase(s)");
+		foreach (GooglePurchase purchase in owned)
 		{
 			if (purchase.purchaseState == GooglePurchase.GooglePurchaseState.Purchased)
 			{

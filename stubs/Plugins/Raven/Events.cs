@@ -1,5 +1,7 @@
 // Stand-in for the Raven asset-pack SDK's events and log output.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Raven
 {
@@ -32,26 +34,32 @@ namespace Raven
 
 		internal static void Raise(EventType eventType)
 		{
-			if (EventRaised != null)
+			foreach (Action<EventType, EventArgs> handler in Live(EventRaised))
 			{
-				EventRaised(eventType, EventArgs.Empty);
+				handler(eventType, EventArgs.Empty);
 			}
 		}
 
 		internal static void RaiseDownloadCompleted(object sender, DownloadEventArgs e)
 		{
-			if (DownloadCompleted != null)
+			foreach (EventHandler<DownloadEventArgs> handler in Live(DownloadCompleted))
 			{
-				DownloadCompleted(sender, e);
+				handler(sender, e);
 			}
 		}
 
 		internal static void RaiseDownloadFailed(object sender, DownloadEventArgs e)
 		{
-			if (DownloadFailed != null)
+			foreach (EventHandler<DownloadEventArgs> handler in Live(DownloadFailed))
 			{
-				DownloadFailed(sender, e);
+				handler(sender, e);
 			}
+		}
+
+		// Handlers of destroyed objects (a listener from an earlier run in the same process) are skipped, as a restarted app would have none.
+		private static IEnumerable<Delegate> Live(Delegate handlers)
+		{
+			return handlers == null ? new Delegate[0] : handlers.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object) || (UnityEngine.Object)h.Target != null);
 		}
 	}
 

@@ -41,6 +41,7 @@ namespace Raven
 
 		public void ResetLocalStorage()
 		{
+			LogEmitter.Debug("resetting local storage " + m_packDir);
 			if (Directory.Exists(m_packDir))
 			{
 				Directory.Delete(m_packDir, true);

@@ -1,4 +1,4 @@
-// Stand-in for ValviLix's task scheduler: a component that runs each task once its delay in seconds of game time has passed.
+// Stand-in for ValviLix's task scheduler: a component that runs each task once its delay in real seconds has passed (not stopped by a paused game).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,7 +15,8 @@ namespace ValviLix.External.Analytics
 
 		public void Schedule(ITask task, int delaySeconds)
 		{
-			m_tasks.Add(new KeyValuePair<ITask, float>(task, Time.time + delaySeconds));
+			Debug.Log("Scheduler: " + task.GetType().Name + " in " + delaySeconds + " s");
+			m_tasks.Add(new KeyValuePair<ITask, float>(task, Time.realtimeSinceStartup + delaySeconds));
 		}
 
 		private void Update()
@@ -23,7 +24,7 @@ namespace ValviLix.External.Analytics
 			List<ITask> due = new List<ITask>();
 			for (int i = m_tasks.Count - 1; i >= 0; --i)
 			{
-				if (Time.time >= m_tasks[i].Value)
+				if (Time.realtimeSinceStartup >= m_tasks[i].Value)
 				{
 					due.Insert(0, m_tasks[i].Key);
 					m_tasks.RemoveAt(i);

@@ -170,22 +170,22 @@ namespace VelteNor.Analytics.Events
 					virtualCurrencyPurchased = 600;
 					break;
 
-				case "jalmeriacostume1":
+				case "lindseycostume1":
 					productTypePurchased = "Jalmeria Costume";
 					productNamePurchased = "Jalmeria Costume - Roundtable Rivals";
 					break;
 
-				case "jalmeriacostume2":
+				case "lindseycostume2":
 					productTypePurchased = "Jalmeria Costume";
 					productNamePurchased = "Jalmeria Costume - Master of Tides";
 					break;
 
-				case "jalmeriacostume3":
+				case "lindseycostume3":
 					productTypePurchased = "Jalmeria Costume";
 					productNamePurchased = "Jalmeria Costume - Shatter Me";
 					break;
 
-				case "jalmeriacostume4":
+				case "lindseycostume4":
 					productTypePurchased = "Jalmeria Costume";
 					productNamePurchased = "Jalmeria Costume - Crystallize";
 					break;

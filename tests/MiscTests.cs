@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MiscTests
+{
+	static Material Neon()
+	{
+		Material material = new Material(Shader.Find("Diffuse"));
+		material.SetOverrideTag("Emissive", "True");
+		return material;
+	}
+
+	[Theory]
+	[InlineData(120f, 1, 0.5f)]
+	[InlineData(120f, 2, 1f)]
+	[InlineData(90f, 1, 2f / 3f)]
+	public void BeatsComeEverySixtyOverBpmTimesBeatFrequency(float bpm, int beatFrequency, float period)
+	{
+		TestHost.Fresh();
+		AudioTransform pin = null;
+		EngineHost.Build(() =>
+		{
+			TrackChunkAudio song = new GameObject("Song").AddComponent<TrackChunkAudio>();
+			song.bpm = bpm;
+			song.length = 600f;
+			new GameObject("FrontendMusicManager").AddComponent<FrontendMusicManager>().m_songs = new[] { song };
+			new GameObject("AudioEventController").AddComponent<AudioEventController>().BeatFrequency = beatFrequency;
+			pin = new GameObject("Pin").AddComponent<AudioTransform>();
+		});
+
+		// Each beat pops the pin to beatScale, from where it eases back over one beat.
+		List<float> beats = new List<float>();
+		float lastScale = 1f;
+		while (Time.time < 8f)
+		{
+			EngineHost.Step();
+			float scale = pin.transform.localScale.x;
+			if (scale > lastScale + 1E-4f)
+			{
+				beats.Add(Time.time);
+			}
+			lastScale = scale;
+		}
+
+		Assert.True(beats.Count >= 5, "beats: " + beats.Count);
+		for (int i = 2; i < beats.Count; i++)
+		{
+			Assert.InRange(beats[i] - beats[i - 1], period - EngineHost.frameTime - 1E-3f, period + EngineHost.frameTime + 1E-3f);
+		}
+	}
+
+	[Fact]
+	public void BeatEventsWithoutTrackOrFrontendMusicStopWithAnError()
+	{
+		TestHost.Fresh();
+		AudioEventController controller = null;
+		EngineHost.Build(() => controller = new GameObject("AudioEventController").AddComponent<AudioEventController>());
+		EngineHost.Step();
+
+		Assert.False(controller.enabled);
+		Assert.Contains(EngineHost.log, line => line.Contains("Could not find Track.inst or FrontendMusicManager for beat detection."));
+	}
+
+	[Fact]
+	public void EmissivesShareOneControllerAndOneMaterialCopyPerKeyAfterEverySceneLoad()
+	{
+		TestHost.Fresh();
+		Material neon = Neon();
+		Material plain = new Material(Shader.Find("Diffuse"));
+		Renderer[] lights = new Renderer[3];
+		EngineHost.RegisterScene("Lights", () =>
+		{
+			for (int i = 0; i < lights.Length; i++)
+			{
+				GameObject go = new GameObject("Lights " + i);
+				lights[i] = go.AddComponent<MeshRenderer>();
+				lights[i].sharedMaterials = new[] { neon, plain };
+				go.AddComponent<AudioEventEmissive>().frequency = i < 2 ? 1 : 2;
+			}
+		});
+		Type controllerType = typeof(AudioEventEmissive).Assembly.GetType("AudioEventEmissiveController");
+
+		for (int load = 0; load < 2; load++)
+		{
+			EngineHost.LoadScene("Lights");
+
+			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(controllerType).Length);
+			Material shared = lights[0].sharedMaterials[0];
+			Assert.NotSame(neon, shared);
+			Assert.Same(shared, lights[1].sharedMaterials[0]);
+			Assert.NotSame(shared, lights[2].sharedMaterials[0]);
+			Assert.Same(plain, lights[2].sharedMaterials[1]);
+		}
+	}
+
+	[Fact]
+	public void AChangedCategoryVolumeOrBypassReachesTheNextAudioObjectOnce()
+	{
+		TestHost.Fresh();
+		AudioCategorySettings settings = new AudioCategorySettings();
+		AudioManager manager = null;
+		EngineHost.Build(() => manager = new GameObject("AudioManager").AddComponent<AudioManager>());
+		manager.categorySettings = new[] { settings };
+		AudioClip clip = AudioClip.Create("Hit", 44100, 1, 44100, false);
+		Func<AudioSource> play = () =>
+		{
+			manager.Play(clip);
+			return UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Last();
+		};
+
+		settings.volume = 0.5f;
+		settings.bypassListenerEffects = false;
+		AudioSource first = play();
+		AudioSource second = play();
+
+		Assert.Equal(0.5f, first.volume);
+		Assert.False(first.bypassListenerEffects);
+		Assert.Equal(1f, second.volume);
+	}
+
+	[Theory]
+	[InlineData(0, 3, 3)]
+	[InlineData(100, 2, 2)]
+	[InlineData(7, 4, 0)]
+	[InlineData(7, -1, 0)]
+	[InlineData(-1, 2, -1)]
+	[InlineData(101, 2, -1)]
+	public void GoalStarsKeepLevelsInZeroToHundredAndStarsInZeroToThree(int level, int stars, int readBack)
+	{
+		TestHost.Fresh();
+		SaveGame.SetGoalStars(level, stars);
+
+		Assert.Equal(readBack, SaveGame.GetGoalStars(level));
+		Assert.Equal(readBack == stars ? 0 : 1, EngineHost.log.Count(line => line.Contains("SetGoalStars(): ")));
+	}
+
+	[Theory]
+	[InlineData(0, false)]
+	[InlineData(1, true)]
+	[InlineData(4, true)]
+	[InlineData(5, false)]
+	public void OnlyGatesOneToFourUnlock(int gate, bool unlocked)
+	{
+		TestHost.Fresh();
+		SaveGame.UnlockGate(gate);
+		Assert.Equal(unlocked, SaveGame.IsGateUnlocked(gate));
+	}
+
+	[Fact]
+	public void SaveGameValuesSurviveAPlayerPrefsSaveAndReload()
+	{
+		TestHost.Fresh();
+		SaveGame.SetRegularCurrencyNumber(1234);
+		SaveGame.SetPremiumCurrencyNumber(56);
+		SaveGame.AddShields(2);
+		SaveGame.AddShields(3);
+		SaveGame.UseAShield();
+		SaveGame.SetGoalStars(0, 3);
+		SaveGame.SetGoalStars(1, 2);
+		SaveGame.UnlockGate(2);
+		SaveGame.SetHighScoreIfGreater(900);
+		SaveGame.SetHighScoreIfGreater(400);
+		SaveGame.SetCostume("PixelCostume");
+		SaveGame.SetCostumeBought("PixelCostume");
+		SaveGame.AddCostumeTokens("LindseyCostume1", 2);
+		SaveGame.AddCostumeTokens("LindseyCostume1", 3);
+		SaveGame.AddFeaturedArtistTokens(FeaturedArtist.TheLanterns, 4);
+		SaveGame.AddFeaturedArtistTokens(FeaturedArtist.Generic, 4);
+		SaveGame.SetLastStartupDateTime();
+		SaveGame.SetCurrentLoginTimeToNow();
+		SaveGame.MigrateCurrentToLastLoginTime();
+		string lastLogin = SaveGame.GetLastLoginTime();
+		SaveGame.SaveNow();
+
+		// Drops the prefs from memory: everything below is read back from the file.
+		EngineHost.Reset();
+
+		Assert.Equal(1234, SaveGame.GetRegularCurrencyNumber());
+		Assert.Equal(56, SaveGame.GetPremiumCurrencyNumber());
+		Assert.Equal(4, SaveGame.GetShieldCount());
+		Assert.Equal(5, SaveGame.GetTotalGoalStars());
+		Assert.True(SaveGame.IsGateUnlocked(2));
+		Assert.False(SaveGame.IsGateUnlocked(3));
+		Assert.Equal(900, SaveGame.GetHighScore());
+		Assert.Equal("PixelCostume", SaveGame.GetCostume());
+		Assert.True(SaveGame.GetCostumeBought("PixelCostume"));
+		Assert.False(SaveGame.GetCostumeBought("LindseyCostume1"));
+		Assert.Equal(5, SaveGame.GetCostumeTokens("LindseyCostume1"));
+		Assert.Equal(4, SaveGame.GetFeaturedArtistTokens(FeaturedArtist.TheLanterns));
+		Assert.Equal(0, SaveGame.GetFeaturedArtistTokens(FeaturedArtist.Generic));
+		Assert.Equal(DateTime.Today, SaveGame.GetLastStartupDateTime());
+		Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\dZ$", lastLogin);
+		Assert.Equal(lastLogin, SaveGame.GetLastLoginTime());
+
+		SaveGame.Reset();
+		Assert.Equal(0, SaveGame.GetTotalGoalStars());
+		Assert.Equal(900, SaveGame.GetHighScore());
+	}
+
+	[Theory]
+	[InlineData(1920, 1080, 440.58144f, 5f, 1115, 627)]
+	[InlineData(720, 1280, 200f, 7.343f, 460, 819)]
+	public void ScreenResolutionFollowsTheDocumentedExamples(int width, int height, float dpi, float inches, int reducedWidth, int reducedHeight)
+	{
+		TestHost.Fresh();
+		EngineHost.screenWidth = width;
+		EngineHost.screenHeight = height;
+		EngineHost.screenDpi = dpi;
+
+		Assert.Equal(width + "x" + height, ScreenResolution.GetResolutionString());
+		Assert.Equal(inches, ScreenResolution.GetPhysicalScreenSize(), 2);
+		Vector2 native = ScreenResolution.DpiToResolution(dpi);
+		Assert.Equal(width, native.x, 1);
+		Assert.Equal(height, native.y, 1);
+		Assert.Equal(dpi, ScreenResolution.GetDpiFromResolution(new Vector2(width, height), ScreenResolution.GetPhysicalScreenSize()), 2);
+
+		// Capped at 256 dpi from 300 dpi up, else 128, and truncated to whole pixels.
+		ScreenResolution.AutoReduceResolutionLikePanDid();
+		Assert.Equal(reducedWidth + "x" + reducedHeight, ScreenResolution.GetResolutionString());
+	}
+
+	[Fact]
+	public void CostumeItemsAreFoundByPrefabNameAcrossSceneLoads()
+	{
+		TestHost.Fresh();
+		TestHost.Run(Scenes.FrontendScene, 0.1f);
+		CostumeItems.Instance.AddCostumeItem(new CostumeItem { PrefabFileName = "NewCostume" });
+		EngineHost.LoadScene("FrontendLoader");
+
+		Assert.Equal("PixelCostume", CostumeItems.Instance.Find("PixelCostume").PrefabFileName);
+		Assert.NotNull(CostumeItems.Instance.Find("NewCostume"));
+		Assert.Null(CostumeItems.Instance.Find("Pixel Costume"));
+	}
+
+	[Fact]
+	public void PausingSchedulesOneReminderPerIntervalFromTheTemplates()
+	{
+		TestHost.Fresh();
+		Localization.dictionary["English"] = new Dictionary<string, string>
+		{
+			{ "text_lowercase_notif_playme_artist", "{0} misses you" },
+			{ "text_lowercase_notif_playme_song", "play {0} again" },
+			{ "text_lowercase_notif_playme_vip", "vip artist is here" },
+		};
+		try
+		{
+			TestHost.Run(Scenes.FrontendScene, 0.1f);
+			TestHost.Run(Scenes.FrontendScene, 0.1f);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(PlayMeNotifier)));
+
+			HashSet<string> texts = new HashSet<string>();
+			for (int i = 0; i < 10; i++)
+			{
+				DateTime now = DateTime.Now;
+				EngineHost.Pause(true);
+				LocalNotification[] scheduled = NotificationServices.scheduledLocalNotifications;
+				Assert.Equal(new[] { 24.0, 72.0 }, scheduled.Select(n => Math.Round((n.fireDate - now).TotalHours, 2)));
+				texts.UnionWith(scheduled.Select(n => n.alertBody));
+				EngineHost.Pause(false);
+				Assert.Empty(NotificationServices.scheduledLocalNotifications);
+			}
+			string[] shoutouts = new[] { "The Lanterns", "Copper Sky", "Ninefold" }.Select(a => a + " misses you")
+				.Concat(new[] { "Night Drive", "Slow Signal", "Glass Highway" }.Select(s => "play " + s + " again")).ToArray();
+			Assert.Subset(new HashSet<string>(shoutouts), texts);
+			Assert.Contains(texts, t => t.EndsWith(" misses you"));
+			Assert.Contains(texts, t => t.StartsWith("play "));
+
+			// With a featured artist the VIP text joins them.
+			FeaturedArtistManager.inst.artists = new[] { new FeaturedArtistManager.ArtistInfo { artist = FeaturedArtist.TheLanterns, artistName = "The Lanterns" } };
+			FeaturedArtistManager.inst.currentArtist = FeaturedArtist.TheLanterns;
+			for (int i = 0; i < 10; i++)
+			{
+				EngineHost.Pause(true);
+				texts.UnionWith(NotificationServices.scheduledLocalNotifications.Select(n => n.alertBody));
+			}
+			Assert.Contains("vip artist is here", texts);
+		}
+		finally
+		{
+			Localization.dictionary.Remove("English");
+		}
+	}
+	[Fact]
+	public void ProbeShield()
+	{
+		TestHost.Fresh();
+		TestHost.Run("Tutorial", 1f);
+		Type t = typeof(AudioEventEmissive).Assembly.GetType("ShieldPowerup");
+		Component shield = (Component)UnityEngine.Object.FindObjectsOfType(t)[0];
+		Func<bool> active = () => (bool)t.GetMethod("IsActive").Invoke(shield, null);
+		Camera cam = shield.GetComponentsInChildren<Camera>(true)[0];
+		Console.WriteLine("PROBE " + active() + " cam " + cam.enabled + " " + cam.replacementShader.name + " mask " + cam.cullingMask + " clear " + cam.clearFlags + " pos " + cam.transform.position + " main " + Camera.main.transform.position + " depth " + cam.depth);
+		Program.Apply("ShieldPowerup.Activate");
+		EngineHost.Step();
+		Console.WriteLine("PROBE " + active() + " cam " + cam.enabled);
+		Program.Apply("ShieldPowerup.Deactivate");
+		Console.WriteLine("PROBE " + active() + " cam " + cam.enabled);
+	}
+}

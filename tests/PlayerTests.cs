@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class PlayerTests
+{
+	/// <summary>
+	/// Loads the tutorial run and runs it until the runner has been going for a second.
+	/// </summary>
+	static Player Run()
+	{
+		TestHost.Fresh();
+		TestHost.Run("Tutorial", 1f);
+		StepWhile(() => !Track.inst.runStarted);
+		EngineHost.Run(1f);
+		return Player.inst;
+	}
+
+	static void StepWhile(Func<bool> condition)
+	{
+		for (int i = 0; condition(); i++)
+		{
+			Assert.True(i < 60 * 20, "timed out");
+			EngineHost.Step();
+		}
+	}
+
+	static void Swipe(string direction)
+	{
+		Program.Apply(direction);
+		EngineHost.Run(0.6f);
+	}
+
+	/// <summary>
+	/// Swipes up, and midAir 0.3 s into the jump; gives the time in the air and the highest point.
+	/// </summary>
+	static float Jump(Player player, string midAir, out float top)
+	{
+		Program.Apply("up");
+		float air = 0f;
+		top = 0f;
+		do
+		{
+			EngineHost.Step();
+			if (!player.grounded)
+			{
+				air += Time.deltaTime;
+				top = Mathf.Max(top, player.position.y);
+			}
+			if (midAir != null && air >= 0.3f)
+			{
+				Program.Apply(midAir);
+				midAir = null;
+			}
+		}
+		while (air == 0f || !player.grounded);
+		return air;
+	}
+
+	[Fact]
+	public void SwipesMoveJumpAndSlideTheRunner()
+	{
+		Player player = Run();
+		// The saved costume is the default one, whose trail goes on the right hand and left foot.
+		Assert.Equal(2, player.Character.GetComponentsInChildren<CostumeTrail>().Length);
+
+		// The runner faces -z, so the left lane is at +x.
+		Swipe("left");
+		Assert.Equal(TrackLane.Left, player.GetCurrentLane());
+		Assert.Equal(Track.LaneWidth, player.position.x, 1);
+		Swipe("right");
+		Swipe("right");
+		Assert.Equal(TrackLane.Right, player.GetCurrentLane());
+		Assert.Equal(-Track.LaneWidth, player.position.x, 1);
+
+		float top;
+		float air = Jump(player, null, out top);
+		Assert.Equal(player.jumpHeight, top, 1);
+		Assert.InRange(air, 1f, 1.25f);
+
+		Program.Apply("down");
+		float slid = 0f;
+		for (int i = 0; i < 60; i++)
+		{
+			EngineHost.Step();
+			if (player.IsSliding())
+			{
+				slid += Time.deltaTime;
+				Assert.True(Physics.GetIgnoreLayerCollision(8, 16));
+				Assert.True(player.GetComponentInChildren<SlideUnderCollider>().enabled);
+			}
+		}
+		Assert.InRange(slid, 0.45f, 0.55f);
+		Assert.False(Physics.GetIgnoreLayerCollision(8, 16));
+		Assert.False(player.GetComponentInChildren<SlideUnderCollider>().enabled);
+
+		// Down in the air cuts the jump short, and the slide follows on landing.
+		Assert.True(Jump(player, "down", out top) < air - 0.3f);
+		EngineHost.Step();
+		Assert.True(player.IsSliding());
+	}
+
+	[Fact]
+	public void KillSpendsTheShieldsFirstThenDiesOnceUntilRevived()
+	{
+		Player player = Run();
+		Game.inst.shieldEquipped = true;
+		player.Kill(false);
+		Assert.False(player.killed);
+		Assert.True(player.IsInvincible());
+		// The shield blinks in its last seconds.
+		HashSet<float> scales = new HashSet<float>();
+		StepWhile(() => scales.Add(player.m_effectShield.transform.localScale.x) | player.IsInvincible());
+		Assert.Equal(new HashSet<float> { 0f, 1f }, scales);
+
+		player.Kill(false);
+		player.Kill(true);
+		Assert.True(player.killed);
+		Assert.True(Game.inst.Paused);
+		Assert.True(GameOverButton.inst.gameOverScreen.activeSelf);
+		Assert.Single(EngineHost.log, l => l == "Game over screen shown");
+
+		// Revived, the runner waits out the countdown invincible, then runs on.
+		player.ReviveWithShield();
+		Assert.False(player.killed);
+		Assert.False(GameOverButton.inst.gameOverScreen.activeSelf);
+		EngineHost.Run(ResumeGame.inst.m_countdownTime - 0.1f);
+		Assert.True(Game.inst.Paused);
+		EngineHost.Run(0.2f);
+		Assert.False(Game.inst.Paused);
+		Assert.True(player.IsInvincible());
+
+		// The revival shield takes the next death.
+		StepWhile(player.IsInvincible);
+		player.Kill(false);
+		Assert.False(player.killed);
+		Assert.True(player.IsInvincible());
+		StepWhile(player.IsInvincible);
+
+		player.godMode = true;
+		player.Kill(false);
+		Assert.False(player.killed);
+		player.godMode = false;
+		player.Kill(false);
+		Assert.True(player.killed);
+	}
+
+	[Theory]
+	[InlineData("left", TrackLane.Left)]
+	[InlineData("right", TrackLane.Right)]
+	public void AFarLaneSwipeWithoutASideWallStumbles(string direction, TrackLane lane)
+	{
+		Player player = Run();
+		Swipe(direction);
+		Assert.False(player.vulnerable);
+		Swipe(direction);
+		Assert.Equal(lane, player.GetCurrentLane());
+		Assert.Equal(1, StatsManager.inst.stumbles);
+		Assert.True(player.vulnerable);
+	}
+
+	[Fact]
+	public void ASecondBounceInsideTheVulnerableWindowKills()
+	{
+		Player player = Run();
+		player.BounceLeft();
+		EngineHost.Run(player.bounceVulnerableTime + 0.5f);
+		Assert.Equal(TrackLane.Left, player.GetCurrentLane());
+		player.BounceRight();
+		Assert.Equal(TrackLane.Center, player.GetCurrentLane());
+		Assert.Equal(2, StatsManager.inst.stumbles);
+		EngineHost.Run(1f);
+		Assert.False(player.killed);
+		player.BounceRight();
+		Assert.True(player.killed);
+		Assert.Equal(TrackLane.Center, player.GetCurrentLane());
+	}
+
+	[Theory]
+	[InlineData(0f, 2f)]
+	[InlineData(0.5f, 2.75f)]
+	[InlineData(1f, 3f)]
+	[InlineData(2f, 2f)]
+	public void JumpHeightIsAParabolaPeakingAtTheApex(float alpha, float height)
+	{
+		TestHost.Fresh();
+		Player player = EngineHost.Prefab("Runner").AddComponent<Player>();
+		Assert.Equal(height, player.GetJumpHeight(alpha, 3f, 1f), 4);
+	}
+}
