@@ -283,20 +283,4 @@ public class MiscTests
 			Localization.dictionary.Remove("English");
 		}
 	}
-	[Fact]
-	public void ProbeShield()
-	{
-		TestHost.Fresh();
-		TestHost.Run("Tutorial", 1f);
-		Type t = typeof(AudioEventEmissive).Assembly.GetType("ShieldPowerup");
-		Component shield = (Component)UnityEngine.Object.FindObjectsOfType(t)[0];
-		Func<bool> active = () => (bool)t.GetMethod("IsActive").Invoke(shield, null);
-		Camera cam = shield.GetComponentsInChildren<Camera>(true)[0];
-		Console.WriteLine("PROBE " + active() + " cam " + cam.enabled + " " + cam.replacementShader.name + " mask " + cam.cullingMask + " clear " + cam.clearFlags + " pos " + cam.transform.position + " main " + Camera.main.transform.position + " depth " + cam.depth);
-		Program.Apply("ShieldPowerup.Activate");
-		EngineHost.Step();
-		Console.WriteLine("PROBE " + active() + " cam " + cam.enabled);
-		Program.Apply("ShieldPowerup.Deactivate");
-		Console.WriteLine("PROBE " + active() + " cam " + cam.enabled);
-	}
 }

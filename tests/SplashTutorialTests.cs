@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GooglePlayGames;
+using UnityEngine;
+using Xunit;
+
+public class SplashTutorialTests
+{
+	[Fact]
+	public void AFreshStartPlaysTheTutorialAndEndsInTheFrontEnd()
+	{
+		TestHost.Fresh();
+		PlayGamesPlatform.achievementProgress.Remove(Achievements.m_achievementFinishedTutorial);
+		TestHost.Run("SplashLoader", 0.1f);
+		Assert.Equal("Tutorial", Application.loadedLevelName);
+		Assert.True(Game.inst.IsInTutorialMode);
+
+		// By 25 s the runner has passed the trigger that switches input off.
+		EngineHost.Run(25f);
+		Program.Apply("left");
+		EngineHost.Run(1f);
+		Assert.Equal(TrackLane.Center, Player.inst.GetCurrentLane());
+		EngineHost.Run(8f);
+
+		Assert.Contains("Popup text: text_tutorial_welcome (4 s)", EngineHost.log);
+		Assert.Contains("Popup text: text_tutorial_roadiebox (4 s)", EngineHost.log);
+		Assert.Contains("Gesture hint: Tap", EngineHost.log);
+		Assert.True(SaveGame.GetCompletedTutorial());
+		Assert.Equal(3, SaveGame.GetGoalStars(0));
+		Dictionary<string, object> runEnd = DeltaDNA.DDNA.RecordedEvents.Single(e => e.Key == "missionCompleted").Value;
+		Assert.Equal("fade_out", runEnd["end_type"]);
+		Assert.Equal(100.0, PlayGamesPlatform.achievementProgress[Achievements.m_achievementFinishedTutorial]);
+		Assert.Equal(Scenes.FrontendScene, Application.loadedLevelName);
+		Assert.False(Game.inst.IsInTutorialMode);
+	}
+
+	/// <summary>
+	/// Only a save with goal 0 three-starred and the asset pack at the data version skips the
+	/// tutorial; the front-end loader then shows its logo before loading the front end.
+	/// </summary>
+	[Theory]
+	[InlineData(3, "4", "FrontendLoader")]
+	[InlineData(3, "3", "Tutorial")]
+	[InlineData(2, "4", "Tutorial")]
+	public void TheSplashPicksTheFirstScene(int stars, string packVersion, string scene)
+	{
+		TestHost.Fresh();
+		SaveGame.SetGoalStars(0, stars);
+		string pack = Path.Combine(Application.persistentDataPath, "assetpack");
+		Directory.CreateDirectory(pack);
+		File.WriteAllText(Path.Combine(pack, Raven.Unity3d.VERSION_FILE_NAME), packVersion);
+
+		TestHost.Run("SplashLoader", 0.5f);
+
+		Assert.Equal(scene, Application.loadedLevelName);
+		Assert.Equal(scene == "Tutorial", Game.inst.IsInTutorialMode);
+		if (scene == "FrontendLoader")
+		{
+			EngineHost.Run(1f);
+			Assert.Equal(Scenes.FrontendScene, Application.loadedLevelName);
+		}
+	}
+
+	/// <summary>
+	/// Each bundle loads on a later frame and then starts the next; the scene loads after the
+	/// last one, or in the first frame when there are none.
+	/// </summary>
+	[Theory]
+	[InlineData()]
+	[InlineData("music.unity3d", "frontend.unity3d")]
+	public void SceneLoaderLoadsItsBundlesOneByOneThenTheScene(params string[] bundles)
+	{
+		TestHost.Fresh();
+		EngineHost.RegisterScene("Next", () => { });
+		foreach (string bundle in bundles)
+		{
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, bundle), bundle);
+		}
+		EngineHost.Build(() =>
+		{
+			SceneLoader loader = new GameObject("Loader").AddComponent<SceneLoader>();
+			typeof(SceneLoader).GetField("m_sceneToLoad", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, "Next");
+			typeof(SceneLoader).GetField("m_bundles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, new List<string>(bundles));
+		});
+
+		int frames = 0;
+		while (Application.loadedLevelName != "Next" && frames < 10)
+		{
+			EngineHost.Step();
+			frames++;
+		}
+
+		Assert.Equal(bundles.Length + 1, frames);
+		Assert.Equal(bundles.Select(b => Path.Combine(Application.persistentDataPath, b)), AssetBundleManager.Instance.loadedBundles);
+	}
+}
