@@ -113,7 +113,14 @@ public static class Program
 			return;
 		}
 
-		if (arg == null)
+		if (arg == null && method.StartsWith("OnCollision"))
+		{
+			// A collision with the runner, as the physics engine would report it.
+			Collider runner = Player.inst.GetCapsuleCollider();
+			Vector3 normal = (runner.transform.position - target.transform.position).normalized;
+			target.SendMessage(method, new Collision(new ContactPoint(normal, runner)));
+		}
+		else if (arg == null)
 		{
 			target.SendMessage(method);
 		}

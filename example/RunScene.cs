@@ -106,7 +106,7 @@ public static partial class Scenes
 
 		player.characterGlidingPrefab = Character("RunnerGliding");
 		player.characterBoomBoxPrefab = Character("RunnerBoombox");
-		player.runAnimationClips = new AnimationClip[] { Anim("Run", 0.6f), Anim("Run_Dance", 1.2f) };
+		player.runAnimationClips = new AnimationClip[] { Anim("Run"), Anim("Run_Dance") };
 		player.sonicBoomExplodeEffect = Effect("SonicBoom", 1f);
 		player.m_audioDeathSmackIntoScreen = Clip("Death_Smack", 1f);
 		player.m_audioDeathNoSmackIntoScreen = Clip("Death_NoSmack", 1f);
@@ -156,7 +156,6 @@ public static partial class Scenes
 		Animator animator = prefab.AddComponent<Animator>();
 		RuntimeAnimatorController controller = new RuntimeAnimatorController();
 		controller.name = "Runner";
-		controller.animationClips = new AnimationClip[] { Anim("Run", 0.6f), Anim("Run_Dance", 1.2f), Anim("Jump", 0.5f), Anim("Slide", 0.5f) };
 		animator.runtimeAnimatorController = controller;
 		animator.avatar = new Avatar();
 		animator.layerCount = 3;
@@ -169,11 +168,10 @@ public static partial class Scenes
 		return prefab;
 	}
 
-	static AnimationClip Anim(string name, float length)
+	static AnimationClip Anim(string name)
 	{
 		AnimationClip clip = new AnimationClip();
 		clip.name = name;
-		clip.length = length;
 		return clip;
 	}
 
@@ -245,7 +243,7 @@ public static partial class Scenes
 		Box(enemy.gameObject, new Vector3(0f, 0f, 6f), new Vector3(3f, 2.5f, 12f), true);
 		enemy.gameObject.AddComponent<EffectLocator>().effectPrefab = Effect("EnemyFire", 1f);
 		Set(enemy.gameObject.AddComponent("Enemy"), "m_bounds", new Bounds(Vector3.zero, new Vector3(3f, 3f, 3f)));
-		Component bar = Item<Slide>("SlideBar", 3f, 0f);
+		Component bar = Item<Slide>("SlideBar", 2f, 0f);
 		bar.gameObject.layer = 16;
 		bar.transform.localScale = new Vector3(4f, 1f, 1f);
 		bar.gameObject.AddComponent<MeshCollider>();

@@ -20,10 +20,7 @@ public class AudioEffect : MonoBehaviour
 				{
 					m_source = gameObject.AddComponent<AudioSource>();
 				}
-				if (clip != null)
-				{
-					m_source.clip = clip;
-				}
+				m_source.clip = clip;
 			}
 			return m_source;
 		}

@@ -7,9 +7,6 @@ using UnityEngine;
 /// </summary>
 public class AudioManager : MonoSingleton<AudioManager>
 {
-	/// <summary>
-	/// Clips are loaded from Resources under this folder by name.
-	/// </summary>
 	public const string ClipPath = "Audio/";
 
 	/// <summary>

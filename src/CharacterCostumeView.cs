@@ -45,22 +45,15 @@ public class CharacterCostumeView : MonoBehaviour
 
 	Transform GetBone(BodyPart part)
 	{
-		Transform bone = null;
 		switch (part)
 		{
 		case BodyPart.HandLeft:
-			bone = handLeft;
-			break;
+			return handLeft;
 		case BodyPart.HandRight:
-			bone = handRight;
-			break;
+			return handRight;
 		case BodyPart.FootLeft:
-			bone = footLeft;
-			break;
-		case BodyPart.FootRight:
-			bone = footRight;
-			break;
+			return footLeft;
 		}
-		return bone != null ? bone : transform;
+		return footRight;
 	}
 }

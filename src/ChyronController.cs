@@ -33,9 +33,6 @@ public class ChyronController : MonoBehaviour
 	public UILabel artistLabel;
 	public UILabel titleLabel;
 	public UITexture albumArtTexture;
-	/// <summary>
-	/// Shown while a queued message is up; may be left empty for a chyron that is always visible.
-	/// </summary>
 	public GameObject popupRoot;
 	public float displayTime = 4f;
 
@@ -61,10 +58,7 @@ public class ChyronController : MonoBehaviour
 	{
 		artistLabel.text = info.artist;
 		titleLabel.text = info.title;
-		if (albumArtTexture != null)
-		{
-			albumArtTexture.mainTexture = info.albumArt;
-		}
+		albumArtTexture.mainTexture = info.albumArt;
 	}
 
 	private void Update()

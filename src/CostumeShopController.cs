@@ -49,9 +49,6 @@ public class CostumeShopController : MonoBehaviour
 	private void ShowPurchaseResult(string text)
 	{
 		Debug.Log("Shop: " + text);
-		if (purchaseResultLabel != null)
-		{
-			purchaseResultLabel.text = text;
-		}
+		purchaseResultLabel.text = text;
 	}
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Marks a PFX trail prefab with the costumes it belongs to and the body parts it is attached to.
 /// </summary>

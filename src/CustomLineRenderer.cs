@@ -9,16 +9,6 @@ public class CustomLineRenderer : MonoBehaviour
 	Vector3[] m_positions = new Vector3[0];
 	float[] m_widths = new float[0];
 
-	public Vector3[] positions
-	{
-		get { return m_positions; }
-	}
-
-	public float[] widths
-	{
-		get { return m_widths; }
-	}
-
 	public Vector3[] vertices { get; private set; }
 
 	public void SetVertexCount(int count)

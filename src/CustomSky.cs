@@ -19,14 +19,8 @@ public class CustomSky : MonoBehaviour
 
 	public void SetScenery(ChunkScenery scenery, float fadeDuration)
 	{
-		int index = (int)scenery;
-		if (index >= sceneryColors.Length)
-		{
-			return;
-		}
-
 		m_fromColor = color;
-		m_toColor = sceneryColors[index];
+		m_toColor = sceneryColors[(int)scenery];
 		m_fadeStartTime = Time.time;
 		m_fadeDuration = fadeDuration;
 		UpdateColor();
@@ -42,9 +36,6 @@ public class CustomSky : MonoBehaviour
 		float t = m_fadeDuration > 0f ? Mathf.Clamp01((Time.time - m_fadeStartTime) / m_fadeDuration) : 1f;
 		color = new Color(Mathf.Lerp(m_fromColor.r, m_toColor.r, t), Mathf.Lerp(m_fromColor.g, m_toColor.g, t),
 			Mathf.Lerp(m_fromColor.b, m_toColor.b, t), Mathf.Lerp(m_fromColor.a, m_toColor.a, t));
-		if (renderer != null)
-		{
-			renderer.material.color = color;
-		}
+		renderer.material.color = color;
 	}
 }

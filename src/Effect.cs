@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A spawned particle effect; removes itself after lifetime seconds (0 keeps it until Stop).
 /// </summary>

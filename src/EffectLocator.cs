@@ -12,17 +12,8 @@ public class EffectLocator : MonoBehaviour
 
 	public Effect Play()
 	{
-		if (effectPrefab == null)
-		{
-			return null;
-		}
-
 		GameObject effectObject = Instantiate(effectPrefab, transform, Space.Self) as GameObject;
 		m_effect = effectObject.GetComponent<Effect>();
-		if (m_effect == null)
-		{
-			m_effect = effectObject.AddComponent<Effect>();
-		}
 		return m_effect;
 	}
 

@@ -7,14 +7,9 @@ public static class FacebookUtil
 	/// The Graph API query for a user's picture; redirect=false makes it answer
 	/// {"data":{"url":...}} instead of the image.
 	/// </summary>
-	public static string GetPictureURL(string facebookId, int width, int height, string type = null)
+	public static string GetPictureURL(string facebookId, int width, int height)
 	{
-		string url = "/" + facebookId + "/picture?width=" + width + "&height=" + height;
-		if (type != null)
-		{
-			url += "&type=" + type;
-		}
-		return url + "&redirect=false";
+		return "/" + facebookId + "/picture?width=" + width + "&height=" + height + "&redirect=false";
 	}
 
 	/// <summary>

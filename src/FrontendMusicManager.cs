@@ -17,11 +17,6 @@ public class FrontendMusicManager : MonoBehaviour
 
 	void Update()
 	{
-		if (m_songs.Length == 0)
-		{
-			return;
-		}
-
 		double dspTime = AudioSettings.dspTime;
 		if (m_currentAudio == null || dspTime >= m_songEndTime)
 		{

@@ -55,9 +55,6 @@ public class Game : MonoSingleton<Game>
 		get { return nodeMode == NodeMode.Tutorial; }
 	}
 
-	/// <summary>
-	/// Pausing stops GameplayDspTime.
-	/// </summary>
 	public bool Paused
 	{
 		get { return m_paused; }
@@ -93,9 +90,6 @@ public class Game : MonoSingleton<Game>
 		}
 	}
 
-	/// <summary>
-	/// A shield lasts longer with each shield level bought.
-	/// </summary>
 	public float shieldDuration
 	{
 		get { return baseShieldDuration + shieldDurationPerLevel * SaveGame.GetShieldLevel(); }
@@ -121,9 +115,6 @@ public class Game : MonoSingleton<Game>
 		get { return PlayerPrefs.GetInt(kWeeklyGoalRewarded) == 1; }
 	}
 
-	/// <summary>
-	/// High detail on screens of 300 dpi or more.
-	/// </summary>
 	public static DetailLevels CalculateDetailLevel()
 	{
 		return Screen.dpi >= 300f ? DetailLevels.HighDetail : DetailLevels.LowDetail;
@@ -154,9 +145,6 @@ public class Game : MonoSingleton<Game>
 		AudioListener.volume = SaveGame.GetSoundMuted() ? 0f : 1f;
 	}
 
-	/// <summary>
-	/// Fog is drawn in high detail only.
-	/// </summary>
 	public void RefreshFog()
 	{
 		if (m_detailLevel == DetailLevels.HighDetail)

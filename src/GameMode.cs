@@ -36,18 +36,15 @@ public class GameMode
 		{
 			int numEasy = 0;
 			int numMedium = 0;
-			if (Track.HasInstance() && Track.inst.difficultyProgression != null)
+			foreach (TrackChunkDifficulty difficulty in Track.inst.difficultyProgression)
 			{
-				foreach (TrackChunkDifficulty difficulty in Track.inst.difficultyProgression)
+				if (difficulty == TrackChunkDifficulty.Easy)
 				{
-					if (difficulty == TrackChunkDifficulty.Easy)
-					{
-						numEasy++;
-					}
-					else if (difficulty == TrackChunkDifficulty.Medium)
-					{
-						numMedium++;
-					}
+					numEasy++;
+				}
+				else if (difficulty == TrackChunkDifficulty.Medium)
+				{
+					numMedium++;
 				}
 			}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// The goals (map levels) and which one is being played; a goal's stars are kept by SaveGame.

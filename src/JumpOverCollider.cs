@@ -14,17 +14,11 @@ public class JumpOverCollider : MonoBehaviour
 
 	public void Activate()
 	{
-		if (m_collider != null)
-		{
-			m_collider.enabled = true;
-		}
+		m_collider.enabled = true;
 	}
 
 	public void Deactivate()
 	{
-		if (m_collider != null)
-		{
-			m_collider.enabled = false;
-		}
+		m_collider.enabled = false;
 	}
 }

@@ -5,12 +5,9 @@ using UnityEngine;
 /// </summary>
 public class MonoBehaviour : UnityEngine.MonoBehaviour
 {
-	/// <summary>
-	/// The first T on this object or any object below it.
-	/// </summary>
-	public T GetComponentInDescendants<T>(bool includeInactive = false)
+	public T GetComponentInDescendants<T>()
 	{
-		return gameObject.GetComponentInDescendants<T>(includeInactive);
+		return gameObject.GetComponentInDescendants<T>();
 	}
 
 	/// <summary>

@@ -7,12 +7,4 @@ public class PhysicsMaterialMesh : MonoBehaviour
 {
 	public MeshCollider meshCollider;
 	public byte[] materialIndices;
-
-	void Awake()
-	{
-		if (meshCollider == null)
-		{
-			meshCollider = GetComponent<MeshCollider>();
-		}
-	}
 }

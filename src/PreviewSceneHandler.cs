@@ -28,7 +28,6 @@ public class PreviewSceneHandler : MonoBehaviour
 	public GameObject regularBackground;
 	public GameObject featuredArtistBackground;
 
-	public BgTypes bgType { get; private set; }
 	public Views view { get; private set; }
 
 	private void Awake()
@@ -48,7 +47,6 @@ public class PreviewSceneHandler : MonoBehaviour
 
 	public void SetBgType(BgTypes type)
 	{
-		bgType = type;
 		NGUITools.SetActive(regularBackground, type == BgTypes.Regular);
 		NGUITools.SetActive(featuredArtistBackground, type == BgTypes.FeaturedArtist);
 	}

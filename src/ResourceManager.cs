@@ -19,9 +19,6 @@ public class ResourceManager
 		}
 	}
 
-	/// <summary>
-	/// Null, with a warning, when nothing of type T is at path.
-	/// </summary>
 	public T GetResource<T>(string path) where T : Object
 	{
 		T resource = Resources.Load(path, typeof(T)) as T;

@@ -12,35 +12,23 @@ public class ResumeGame : MonoSingleton<ResumeGame>
 
 	public void StartResumeGame()
 	{
-		if (MonoSingleton<GameOverButton>.HasInstance())
-		{
-			NGUITools.SetActive(MonoSingleton<GameOverButton>.inst.gameOverScreen, false);
-		}
+		NGUITools.SetActive(MonoSingleton<GameOverButton>.inst.gameOverScreen, false);
 		StartCoroutine(CountDown());
 	}
 
 	private IEnumerator CountDown()
 	{
-		if (countdownLabel != null)
-		{
-			NGUITools.SetActive(countdownLabel.gameObject, true);
-		}
+		NGUITools.SetActive(countdownLabel.gameObject, true);
 
 		float remaining = m_countdownTime;
 		while (remaining > 0f)
 		{
-			if (countdownLabel != null)
-			{
-				countdownLabel.text = Mathf.CeilToInt(remaining).ToString();
-			}
+			countdownLabel.text = Mathf.CeilToInt(remaining).ToString();
 			yield return null;
 			remaining -= Time.deltaTime;
 		}
 
-		if (countdownLabel != null)
-		{
-			NGUITools.SetActive(countdownLabel.gameObject, false);
-		}
+		NGUITools.SetActive(countdownLabel.gameObject, false);
 
 		MonoSingleton<Game>.inst.Paused = false;
 		MonoSingleton<Track>.inst.timeScale = 1f;

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The super roadie box panel of a map node: the node picks the box's prize from superPrizeTable,
 /// which the panel's label shows.

@@ -45,9 +45,6 @@ public class StatsManager : MonoSingleton<StatsManager>
 		get { return Time.time < m_doublerEndTime; }
 	}
 
-	/// <summary>
-	/// The multiplier, doubled while a multiplier doubler lasts.
-	/// </summary>
 	public int effectiveMultiplier
 	{
 		get { return multiplierDoublerActive ? multiplier * 2 : multiplier; }

@@ -65,11 +65,7 @@ public class TrackChunk : MonoBehaviour
 		// The sky changes when the runner reaches this chunk, not when it is loaded ahead.
 		if (m_skyFadeTime >= 0f && entered)
 		{
-			CustomSky sky = MonoSingleton<Track>.inst.m_CustomSkyScript;
-			if (sky != null)
-			{
-				sky.SetScenery(scenery, m_skyFadeTime);
-			}
+			MonoSingleton<Track>.inst.m_CustomSkyScript.SetScenery(scenery, m_skyFadeTime);
 			m_skyFadeTime = -1f;
 		}
 	}
@@ -126,11 +122,7 @@ public class TrackChunk : MonoBehaviour
 
 	public void SetSkyInstantly()
 	{
-		CustomSky sky = MonoSingleton<Track>.inst.m_CustomSkyScript;
-		if (sky != null)
-		{
-			sky.SetScenery(scenery, 0f);
-		}
+		MonoSingleton<Track>.inst.m_CustomSkyScript.SetScenery(scenery, 0f);
 	}
 
 	public void CrossFadeSkybox(TrackChunk fromChunk, float fadeTime)

@@ -12,9 +12,6 @@ public class TrackChunkAudio : MonoBehaviour
 
 	public float bpm = 120f;
 
-	/// <summary>
-	/// Song length in seconds.
-	/// </summary>
 	public float length;
 
 	public AudioClip audioClip;

@@ -30,11 +30,7 @@ public class TutorialGestureController : MonoBehaviour
 	public void ShowTouchGesture(PickupPopupTouchGesture.GestureTypes gesture)
 	{
 		HideAll();
-		int index = (int)gesture;
-		if (index < gestureHints.Length)
-		{
-			NGUITools.SetActive(gestureHints[index], true);
-		}
+		NGUITools.SetActive(gestureHints[(int)gesture], true);
 		m_hideTime = Time.time + showDuration;
 		Debug.Log("Gesture hint: " + gesture);
 	}

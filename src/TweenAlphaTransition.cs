@@ -12,8 +12,6 @@ public class TweenAlphaTransition : MonoBehaviour
 
 	private float m_elapsed = -1f;
 
-	public float value { get; private set; }
-
 	public void PlayForward()
 	{
 		m_elapsed = 0f;
@@ -27,7 +25,7 @@ public class TweenAlphaTransition : MonoBehaviour
 			return;
 		}
 		m_elapsed += Time.unscaledDeltaTime;
-		float t = (duration > 0f) ? Mathf.Clamp01(m_elapsed / duration) : 1f;
+		float t = Mathf.Clamp01(m_elapsed / duration);
 		Apply(Mathf.Lerp(from, to, t));
 		if (t >= 1f)
 		{
@@ -37,7 +35,6 @@ public class TweenAlphaTransition : MonoBehaviour
 
 	private void Apply(float alpha)
 	{
-		value = alpha;
 		foreach (UIWidget widget in GetComponentsInChildren<UIWidget>(true))
 		{
 			widget.alpha = alpha;

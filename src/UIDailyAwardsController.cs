@@ -37,10 +37,7 @@ public class UIDailyAwardsController : MonoBehaviour
 		SaveGame.SetLastDailyAwardGems(gemsPerDay[day]);
 		SaveGame.SaveNow();
 
-		if (rewardLabel != null)
-		{
-			rewardLabel.text = coinsPerDay[day] + " / " + gemsPerDay[day];
-		}
+		rewardLabel.text = coinsPerDay[day] + " / " + gemsPerDay[day];
 		Debug.Log("Daily award unlocked: day " + (day + 1) + ", " + coinsPerDay[day] + " coins, " + gemsPerDay[day] + " gems");
 		return true;
 	}

@@ -8,10 +8,6 @@ public class UITabGroup : MonoBehaviour
 {
 	public GameObject[] tabs;
 
-	private int m_selectedTab = -1;
-
-	public int selectedTab { get { return m_selectedTab; } }
-
 	public void SelectFirstTab()
 	{
 		SelectTab(0);
@@ -37,7 +33,6 @@ public class UITabGroup : MonoBehaviour
 			}
 		}
 
-		m_selectedTab = index;
 		tabs[index].SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		tabs[index].SendMessage("OnShowTab", SendMessageOptions.DontRequireReceiver);
 	}

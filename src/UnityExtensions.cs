@@ -15,14 +15,14 @@ namespace UnityEngineEx
 			return components.Length > 0 ? components[0] : default(T);
 		}
 
-		public static T[] GetComponentsInDescendants<T>(this GameObject gameObject, bool includeInactive = false)
+		public static T[] GetComponentsInDescendants<T>(this GameObject gameObject)
 		{
-			return gameObject.GetComponentsInChildren<T>(includeInactive);
+			return gameObject.GetComponentsInChildren<T>();
 		}
 
-		public static T[] GetComponentsInDescendants<T>(this Component component, bool includeInactive = false)
+		public static T[] GetComponentsInDescendants<T>(this Component component)
 		{
-			return component.gameObject.GetComponentsInChildren<T>(includeInactive);
+			return component.gameObject.GetComponentsInChildren<T>();
 		}
 
 		public static T AddComponent<T>(this Component component) where T : Component
@@ -46,9 +46,6 @@ namespace UnityEngineEx
 			return list.ToArray();
 		}
 
-		/// <summary>
-		/// Shuffles the list in place (Fisher-Yates).
-		/// </summary>
 		public static void Shuffle<T>(this List<T> list)
 		{
 			for (int i = list.Count - 1; i > 0; i--)

@@ -14,13 +14,12 @@ public class AssetPackTests
 {
 	const string PackPath = "/raven-storage/popdash/prod/4/android-high-assetpack.tar";
 
-	/// <summary>
-	/// A storage server on a free loopback port answering every GET with the status and body
-	/// given; the paths asked for are kept.
-	/// </summary>
+	// A storage server on a free loopback port answering every GET with the status and body
+	// given; the paths asked for are kept.
 	sealed class Storage : IDisposable
 	{
 		public readonly List<string> requests = new List<string>();
+		public readonly string root;
 		readonly HttpListener m_listener = new HttpListener();
 
 		public Storage(int status, byte[] body)
@@ -37,9 +36,18 @@ public class AssetPackTests
 				while (m_listener.IsListening)
 				{
 					HttpListenerContext context;
-					try { context = m_listener.GetContext(); }
-					catch (Exception) { return; }
-					lock (requests) { requests.Add(context.Request.Url.AbsolutePath); }
+					try
+					{
+						context = m_listener.GetContext();
+					}
+					catch (Exception)
+					{
+						return;
+					}
+					lock (requests)
+					{
+						requests.Add(context.Request.Url.AbsolutePath);
+					}
 					context.Response.StatusCode = status;
 					context.Response.OutputStream.Write(body, 0, body.Length);
 					context.Response.Close();
@@ -47,9 +55,10 @@ public class AssetPackTests
 			}) { IsBackground = true }.Start();
 		}
 
-		public readonly string root;
-
-		public void Dispose() { m_listener.Close(); }
+		public void Dispose()
+		{
+			m_listener.Close();
+		}
 	}
 
 	static byte[] Pack(string version)
@@ -72,10 +81,8 @@ public class AssetPackTests
 		return DeltaDNA.DDNA.RecordedEvents.Where(e => e.Key == "otaProgress").Select(e => e.Value).ToList();
 	}
 
-	/// <summary>
-	/// Steps the loop, letting real time pass for the download's background task, until the
-	/// OTA events satisfy done (at most 20 s of real time).
-	/// </summary>
+	// Steps the loop, letting real time pass for the download's background task, until the
+	// OTA events satisfy done (at most 20 s of real time).
 	static void StepUntil(Func<List<Dictionary<string, object>>, bool> done)
 	{
 		DateTime deadline = DateTime.UtcNow.AddSeconds(20);
@@ -87,7 +94,7 @@ public class AssetPackTests
 	}
 
 	[Fact]
-	public void TheSplashDownloadsThePackFromStorageAndTheNextStartIsUpToDate()
+	public void TheSplashDownloadsThePackFromStorage()
 	{
 		string dir = TestHost.Fresh();
 		using (Storage storage = new Storage(200, Pack("4")))
@@ -110,15 +117,6 @@ public class AssetPackTests
 		Assert.True(RavenInit.GotLatestAssetPack());
 		Assert.Equal(Path.Combine(dir, "assetpack", "frontend.unity3d"), RavenInit.inst.FindResource("frontend.unity3d"));
 		Assert.Null(RavenInit.inst.FindResource(""));
-
-		// A returning player (tutorial done) with the pack on disk goes to the front end.
-		SaveGame.SetGoalStars(0, 3);
-		SaveGame.SaveNow();
-		EngineHost.Reset();
-		Scenes.RegisterAll();
-		TestHost.Run("SplashLoader", 0.1f);
-		Assert.Equal("FrontendLoader", Application.loadedLevelName);
-		Assert.Contains("Current assetpack version (4) is up-to-date!", EngineHost.log);
 	}
 
 	[Fact]

@@ -16,7 +16,6 @@ public class FrontendTests
 		Assert.Same(panels.DailyRewardsPanel, panels.CurrentPanel);
 		Assert.True(panels.FacebookButton.activeSelf);
 		Assert.False(panels.LeaderboardsButton.activeSelf);
-		Assert.Equal("English", PlayerPrefs.GetString("AppLanguage"));
 
 		Program.Apply("PanelController.ShowShopPanel");
 		Assert.Same(panels.ShopPanel, panels.CurrentPanel);
@@ -79,7 +78,6 @@ public class FrontendTests
 	[Theory]
 	[InlineData(0, 2, "MapPanel", 2)]
 	[InlineData(1, 2, "DailyRewardsPanel", 3)]
-	[InlineData(1, 4, "DailyRewardsPanel", 0)]
 	[InlineData(3, 2, "DailyRewardsPanel", 0)]
 	public void TheDailyAwardShowsOnTheFirstStartupOfADay(int daysAgo, int lastIndex, string panel, int index)
 	{

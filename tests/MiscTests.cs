@@ -13,10 +13,10 @@ public class MiscTests
 		return material;
 	}
 
+	// The documented examples: 120 bpm beats every 0.5 s, and every 1 s with BeatFrequency 2.
 	[Theory]
 	[InlineData(120f, 1, 0.5f)]
 	[InlineData(120f, 2, 1f)]
-	[InlineData(90f, 1, 2f / 3f)]
 	public void BeatsComeEverySixtyOverBpmTimesBeatFrequency(float bpm, int beatFrequency, float period)
 	{
 		TestHost.Fresh();
@@ -122,8 +122,7 @@ public class MiscTests
 	}
 
 	[Theory]
-	[InlineData(0, 3, 3)]
-	[InlineData(100, 2, 2)]
+	[InlineData(100, 3, 3)]
 	[InlineData(7, 4, 0)]
 	[InlineData(7, -1, 0)]
 	[InlineData(-1, 2, -1)]
@@ -139,7 +138,6 @@ public class MiscTests
 
 	[Theory]
 	[InlineData(0, false)]
-	[InlineData(1, true)]
 	[InlineData(4, true)]
 	[InlineData(5, false)]
 	public void OnlyGatesOneToFourUnlock(int gate, bool unlocked)

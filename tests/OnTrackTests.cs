@@ -5,10 +5,8 @@ using Xunit;
 
 public class OnTrackTests
 {
-	/// <summary>
-	/// Starts the normal run; its first chunk begins with the pickups kit (a five-coin arc at
-	/// 8-16, a diamond at 24), then the stream kit (coin stream 66-96, an Up beat swipe at 106).
-	/// </summary>
+	// Starts the normal run; its first chunk begins with the pickups kit (a five-coin arc at
+	// 8-16, a diamond at 24), then the stream kit (coin stream 66-96, an Up beat swipe at 106).
 	static StatsManager StartRun()
 	{
 		TestHost.Fresh();
@@ -41,11 +39,9 @@ public class OnTrackTests
 		Assert.All(row, onTrack => Assert.False(onTrack.prefabInst.gameObject.activeSelf));
 	}
 
-	/// <summary>
-	/// Staying on the line to the last node completes the stream (1.7 s counted as 2), and a jump
-	/// after that leaves it complete; a jump or a lane change on the way fails it, and its nodes
-	/// fade to the fail state.
-	/// </summary>
+	// Staying on the line to the last node completes the stream (1.7 s counted as 2), and a jump
+	// after that leaves it complete; a jump or a lane change on the way fails it, and its nodes
+	// fade to the fail state.
 	[Theory]
 	[InlineData(null, 0f, 1)]
 	[InlineData("up", 97f, 1)]
@@ -113,10 +109,8 @@ public class OnTrackTests
 		Assert.True(later.destroy);
 	}
 
-	/// <summary>
-	/// Grouped coins sit on the runner's jump arc from the first of them (height h(1-(t-1)^2),
-	/// t the distance behind the first over one jump's length), each turned rotateYDelta more.
-	/// </summary>
+	// Grouped coins sit on the runner's jump arc from the first of them (height h(1-(t-1)^2),
+	// t the distance behind the first over one jump's length), each turned rotateYDelta more.
 	[Fact]
 	public void AGroupLaysItsObjectsOnTheJumpArc()
 	{
@@ -141,9 +135,7 @@ public class OnTrackTests
 		Assert.True(row[4].transform.position.y > row[1].transform.position.y + 0.5f);
 	}
 
-	/// <summary>
-	/// The stored distance is compared with the squared distance: 25 means 5 units.
-	/// </summary>
+	// The stored distance is compared with the squared distance: 25 means 5 units.
 	[Theory]
 	[InlineData(4.9f, true)]
 	[InlineData(5f, false)]

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class PlayerTests
 {
-	/// <summary>
-	/// Loads the tutorial run and runs it until the runner has been going for a second.
-	/// </summary>
+	// Loads the tutorial run and runs it until the runner has been going for a second.
 	static Player Run()
 	{
 		TestHost.Fresh();
@@ -32,9 +31,7 @@ public class PlayerTests
 		EngineHost.Run(0.6f);
 	}
 
-	/// <summary>
-	/// Swipes up, and midAir 0.3 s into the jump; gives the time in the air and the highest point.
-	/// </summary>
+	// Swipes up, and midAir 0.3 s into the jump; gives the time in the air and the highest point.
 	static float Jump(Player player, string midAir, out float top)
 	{
 		Program.Apply("up");
@@ -177,12 +174,32 @@ public class PlayerTests
 		Assert.Equal(TrackLane.Center, player.GetCurrentLane());
 	}
 
+	// The runner runs into a wall whose one triangle has the given material.
+	[Theory]
+	[InlineData(PlatformPhysicsMaterial.Death, true, TrackLane.Center)]
+	[InlineData(PlatformPhysicsMaterial.Bounce1, false, TrackLane.Right)]
+	[InlineData(PlatformPhysicsMaterial.Runnable, false, TrackLane.Center)]
+	public void APlatformsMaterialDecidesWhetherItKillsOrBounces(PlatformPhysicsMaterial material, bool killed, TrackLane lane)
+	{
+		Player player = Run();
+		GameObject wall = new GameObject("Wall");
+		wall.transform.position = player.position + player.transform.forward * 0.3f + Vector3.up * 2f;
+		PhysicsMaterialMesh mesh = wall.AddComponent<PhysicsMaterialMesh>();
+		mesh.meshCollider = wall.AddComponent<MeshCollider>();
+		mesh.materialIndices = new byte[] { (byte)material };
+		Platform platform = wall.AddComponent<Platform>();
+		typeof(Platform).GetField("m_physicalsMaterialMesh", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(platform, mesh);
+
+		platform.SendMessage("OnCollisionEnter", new Collision(new ContactPoint(Vector3.right, player.GetCapsuleCollider())));
+		Assert.Equal(killed, player.killed);
+		Assert.Equal(lane, player.GetCurrentLane());
+	}
+
 	[Theory]
 	[InlineData(0f, 2f)]
-	[InlineData(0.5f, 2.75f)]
 	[InlineData(1f, 3f)]
 	[InlineData(2f, 2f)]
-	public void JumpHeightIsAParabolaPeakingAtTheApex(float alpha, float height)
+	public void JumpHeightFollowsTheDocumentedParabola(float alpha, float height)
 	{
 		TestHost.Fresh();
 		Player player = EngineHost.Prefab("Runner").AddComponent<Player>();

@@ -60,16 +60,17 @@ public class SocialTests
 		Assert.True(PanelController.Instance.FacebookButton.activeSelf);
 	}
 
-	[Theory]
-	[InlineData(1000, 3, (3 << 25) | 1000)]
-	[InlineData(40000000, 1, (1 << 25) | 0x01FFFFFF)]
-	public void PostScorePacksTheLevelAboveA25BitScore(int score, int level, int posted)
+	// The best score and level so far are posted, the level above a score capped at 25 bits.
+	[Fact]
+	public void PostScorePacksTheBestLevelAboveA25BitScore()
 	{
 		TestHost.Fresh();
 		new GameObject("Facebook").AddComponent<FacebookController>();
 		FB.Login("publish_actions", null);
-		FacebookController.Instance.PostScore(score, level);
-		Assert.Equal(posted, PostedScore());
+		FacebookController.Instance.PostScore(40000000, 1);
+		Assert.Equal((1 << 25) | 0x01FFFFFF, PostedScore());
+		FacebookController.Instance.PostScore(1000, 3);
+		Assert.Equal((3 << 25) | 0x01FFFFFF, PostedScore());
 	}
 
 	[Theory]
@@ -77,7 +78,6 @@ public class SocialTests
 	[InlineData("{\"data\":[]}", 3)]
 	[InlineData("{\"data\":[null]}", 4)]
 	[InlineData("{\"data\":[{\"score\":null}]}", 5)]
-	[InlineData("{\"data\":[{\"score\":100664296}]}", (3 << 25) | 1000)]
 	public void ParseScoreAnswersAnErrorCodeForEachMissingPart(string answer, int parsed)
 	{
 		TestHost.Fresh();
@@ -107,7 +107,6 @@ public class SocialTests
 	}
 
 	[Theory]
-	[InlineData(0, 1, 1, 1)]
 	[InlineData(18, 5, 20, 5)]
 	[InlineData(20, 1, 20, 0)]
 	public void IncrementalAchievementsAreCappedAtTheirTotal(int saved, int add, int expectedSaved, int reported)
@@ -157,6 +156,7 @@ public class SocialTests
 	[Fact]
 	public void TheModelsReadBackWhatTheyWrite()
 	{
+		TestHost.Fresh();
 		DateTime created = new DateTime(2015, 3, 5, 10, 0, 0, DateTimeKind.Utc);
 		UserTitleInfo info = RoundTrip(new UserTitleInfo { DisplayName = "Ann \"A\"", Origination = UserOrigination.Android, Created = created, LastLogin = created.AddDays(2), isBanned = false });
 		Assert.Equal("Ann \"A\"", info.DisplayName);

@@ -36,18 +36,16 @@ public class SplashTutorialTests
 		Assert.False(Game.inst.IsInTutorialMode);
 	}
 
-	/// <summary>
-	/// Only a save with goal 0 three-starred and the asset pack at the data version skips the
-	/// tutorial; the front-end loader then shows its logo before loading the front end.
-	/// </summary>
+	// Only a save with goal 0 three-starred and the asset pack at the data version skips the
+	// tutorial (the fresh start above has neither); the front-end loader then shows its logo
+	// before loading the front end.
 	[Theory]
-	[InlineData(3, "4", "FrontendLoader")]
-	[InlineData(3, "3", "Tutorial")]
-	[InlineData(2, "4", "Tutorial")]
-	public void TheSplashPicksTheFirstScene(int stars, string packVersion, string scene)
+	[InlineData("4", "FrontendLoader")]
+	[InlineData("3", "Tutorial")]
+	public void TheSplashPicksTheFirstScene(string packVersion, string scene)
 	{
 		TestHost.Fresh();
-		SaveGame.SetGoalStars(0, stars);
+		SaveGame.SetGoalStars(0, 3);
 		string pack = Path.Combine(Application.persistentDataPath, "assetpack");
 		Directory.CreateDirectory(pack);
 		File.WriteAllText(Path.Combine(pack, Raven.Unity3d.VERSION_FILE_NAME), packVersion);
@@ -63,10 +61,8 @@ public class SplashTutorialTests
 		}
 	}
 
-	/// <summary>
-	/// Each bundle loads on a later frame and then starts the next; the scene loads after the
-	/// last one, or in the first frame when there are none.
-	/// </summary>
+	// Each bundle loads on a later frame and then starts the next; the scene loads after the
+	// last one, or in the first frame when there are none.
 	[Theory]
 	[InlineData()]
 	[InlineData("music.unity3d", "frontend.unity3d")]

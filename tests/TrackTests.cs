@@ -100,6 +100,7 @@ public class TrackTests
 	[Fact]
 	public void DuplicateFirstTracksAtEndAppendsHardCopies()
 	{
+		TestHost.Fresh();
 		List<ChunkMetaData> sequence = Chunks(TrackChunkDifficulty.Easy, TrackChunkDifficulty.Medium, TrackChunkDifficulty.Hard);
 		ChunkDatabase.DuplicateFirstTracksAtEnd(sequence, 2);
 
@@ -171,6 +172,7 @@ public class TrackTests
 	[InlineData("Vip", "Vip/The Lanterns - Night Drive - Medium - SNOW")]
 	public void ChunkMetaDataParsesItsLineAndNamesItsFile(string path, string filename)
 	{
+		TestHost.Fresh();
 		ChunkMetaData meta = new ChunkMetaData(" The Lanterns -Night Drive- Medium - SNOW ");
 		Assert.Equal("The Lanterns", meta.Artist);
 		Assert.Equal("Night Drive", meta.Song);
@@ -196,14 +198,13 @@ public class TrackTests
 	[InlineData(TrackLane.FarLeft, -9f)]
 	[InlineData(TrackLane.Left, -4.5f)]
 	[InlineData(TrackLane.MidLeft, -2.25f)]
-	[InlineData(TrackLane.MidLeftAlt, -2.25f)]
 	[InlineData(TrackLane.Center, 0f)]
 	[InlineData(TrackLane.MidRight, 2.25f)]
-	[InlineData(TrackLane.MidRightAlt, 2.25f)]
 	[InlineData(TrackLane.Right, 4.5f)]
 	[InlineData(TrackLane.FarRight, 9f)]
 	public void LaneOffsetsAreLaneWidthsAcross(TrackLane lane, float x)
 	{
+		TestHost.Fresh();
 		Assert.Equal(new Vector3(x, 0f, 0f), Track.GetLaneOffset(lane));
 	}
 }

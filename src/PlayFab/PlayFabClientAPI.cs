@@ -1,4 +1,4 @@
-// Stand-in for the PlayFab SDK's PlayFabClientAPI (game server, not rebuilt; here beside PlayFabError, which its callbacks take): accounts, currencies, purchases and Facebook links kept in memory.
+// Stand-in for the PlayFab SDK's PlayFabClientAPI (game server, not rebuilt; here beside PlayFabError, which its callbacks take): accounts, currencies and purchases kept in memory.
 using System;
 using System.Collections.Generic;
 using PlayFab.ClientModels;
@@ -10,15 +10,12 @@ namespace PlayFab
         private class Account
         {
             public string PlayFabId;
-            public string FacebookToken;
             public Dictionary<string, int> Currencies = new Dictionary<string, int>();
-            public List<ItemInstance> Inventory = new List<ItemInstance>();
         }
 
         private static Dictionary<string, Account> m_accountsByDevice = new Dictionary<string, Account>();
         private static Account m_session;
         private static int m_ticketCount;
-        private static int m_itemCount;
 
         public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
         {
@@ -46,7 +43,6 @@ namespace PlayFab
             LoginResult result = new LoginResult();
             result.PlayFabId = account.PlayFabId;
             result.SessionTicket = account.PlayFabId + "-" + (++m_ticketCount).ToString("X8");
-            result.NewlyCreated = created;
             UnityEngine.Debug.Log("PlayFab: device " + request.AndroidDeviceId + " logged in as " + account.PlayFabId + (created ? " (new account)" : ""));
             resultCallback(result);
         }
@@ -62,29 +58,16 @@ namespace PlayFab
                 Fail(errorCallback, PlayFabErrorCode.InvalidParams, "AccessToken is required");
                 return;
             }
-            m_session.FacebookToken = request.AccessToken;
             UnityEngine.Debug.Log("PlayFab: " + m_session.PlayFabId + " linked to Facebook");
             resultCallback(new LinkFacebookAccountResult());
         }
 
-        // Friends are the other players on this server who linked a Facebook account.
         public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            if (!CheckSession(errorCallback))
+            if (CheckSession(errorCallback))
             {
-                return;
+                resultCallback(new GetFriendsListResult());
             }
-            GetFriendsListResult result = new GetFriendsListResult();
-            foreach (Account account in m_accountsByDevice.Values)
-            {
-                if (account != m_session && account.FacebookToken != null)
-                {
-                    FriendInfo friend = new FriendInfo();
-                    friend.FriendPlayFabId = account.PlayFabId;
-                    result.Friends.Add(friend);
-                }
-            }
-            resultCallback(result);
         }
 
         public static void AddUserVirtualCurrency(AddUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback)
@@ -98,9 +81,7 @@ namespace PlayFab
             balance += request.Amount;
             m_session.Currencies[request.VirtualCurrency ?? ""] = balance;
             ModifyUserVirtualCurrencyResult result = new ModifyUserVirtualCurrencyResult();
-            result.PlayFabId = m_session.PlayFabId;
             result.VirtualCurrency = request.VirtualCurrency;
-            result.BalanceChange = request.Amount;
             result.Balance = balance;
             resultCallback(result);
         }
@@ -120,10 +101,7 @@ namespace PlayFab
             }
             m_session.Currencies[request.VirtualCurrency ?? ""] = balance - request.Price;
             ItemInstance item = new ItemInstance();
-            item.ItemId = request.ItemId;
-            item.ItemInstanceId = (++m_itemCount).ToString("X16");
             item.DisplayName = request.ItemId;
-            m_session.Inventory.Add(item);
             PurchaseItemResult result = new PurchaseItemResult();
             result.Items.Add(item);
             resultCallback(result);
@@ -142,8 +120,6 @@ namespace PlayFab
         private static void Fail(Action<PlayFabError> errorCallback, PlayFabErrorCode code, string message)
         {
             PlayFabError error = new PlayFabError();
-            error.HttpCode = code == PlayFabErrorCode.NotAuthenticated ? 401 : 400;
-            error.HttpStatus = code == PlayFabErrorCode.NotAuthenticated ? "Unauthorized" : "BadRequest";
             error.Error = code;
             error.ErrorMessage = message;
             Action<PlayFabError> handler = errorCallback ?? PlayFabSettings.GlobalErrorHandler;

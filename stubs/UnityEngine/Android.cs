@@ -5,11 +5,11 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		protected string m_className;
 
-		public AndroidJavaObject(string className, params object[] args) { m_className = className; }
+		public AndroidJavaObject(string className) { m_className = className; }
 
 		// The calls the scripts make: UnityPlayer.currentActivity, Activity.getContentResolver(), Settings.Secure.getString(resolver, "android_id").
 		public FieldType GetStatic<FieldType>(string fieldName)
@@ -36,7 +36,7 @@ namespace UnityEngine
 				case "android.app.Activity.getContentResolver":
 					return new AndroidJavaObject("android.content.ContentResolver");
 				case "android.provider.Settings$Secure.getString":
-					if (args.Length == 2 && "android_id".Equals(args[1]))
+					if ("android_id".Equals(args[1]))
 					{
 						return DeviceId();
 					}
@@ -51,8 +51,6 @@ namespace UnityEngine
 			byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
 			return Convert.ToHexString(hash, 0, 8).ToLowerInvariant();
 		}
-
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

@@ -22,7 +22,6 @@ namespace UnityEngine
 
 		public static SystemLanguage systemLanguage { get { return EngineHost.systemLanguage; } }
 		public static string loadedLevelName { get { return EngineHost.s_loadedLevel; } }
-		public static int loadedLevel { get { return EngineHost.s_loadedLevelIndex; } }
 
 		public static void LoadLevel(string name) { EngineHost.RequestLoad(name); }
 	}

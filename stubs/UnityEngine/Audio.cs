@@ -4,7 +4,6 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		int m_samples;
-		int m_channels = 1;
 		int m_frequency = 44100;
 
 		AudioClip() { }
@@ -15,15 +14,11 @@ namespace UnityEngine
 			AudioClip clip = new AudioClip();
 			clip.name = name;
 			clip.m_samples = lengthSamples;
-			clip.m_channels = channels;
 			clip.m_frequency = frequency;
 			return clip;
 		}
 
 		public float length { get { return m_frequency > 0 ? (float)m_samples / m_frequency : 0f; } }
-		public int samples { get { return m_samples; } }
-		public int channels { get { return m_channels; } }
-		public int frequency { get { return m_frequency; } }
 	}
 
 	public static class AudioListener
@@ -45,8 +40,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		public bool ignoreListenerPause;
 		public bool bypassListenerEffects;
 
@@ -54,16 +47,9 @@ namespace UnityEngine
 		bool m_playing;
 		bool m_paused;
 		double m_startDsp = -1;
-		double m_endDsp = -1;
 		float m_oneShotRemaining;
 
 		public bool isPlaying { get { return (m_playing && !m_paused) || m_oneShotRemaining > 0f; } }
-
-		public float time
-		{
-			get { return m_time; }
-			set { m_time = value; }
-		}
 
 		public void Play()
 		{
@@ -74,11 +60,7 @@ namespace UnityEngine
 			m_playing = true;
 			m_paused = false;
 			m_startDsp = -1;
-			m_endDsp = -1;
 		}
-
-		// Delay in samples at 44.1 kHz, as in Unity 4.
-		public void Play(ulong delay) { PlayScheduled(AudioSettings.dspTime + delay / 44100.0); }
 
 		public void PlayScheduled(double time)
 		{
@@ -86,15 +68,12 @@ namespace UnityEngine
 			m_startDsp = time;
 		}
 
-		public void SetScheduledEndTime(double time) { m_endDsp = time; }
-
 		public void Stop()
 		{
 			m_playing = false;
 			m_paused = false;
 			m_time = 0f;
 			m_startDsp = -1;
-			m_endDsp = -1;
 		}
 
 		public void Pause()
@@ -105,11 +84,7 @@ namespace UnityEngine
 			}
 		}
 
-		public void UnPause() { m_paused = false; }
-
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
+		public void PlayOneShot(AudioClip clip)
 		{
 			if (clip != null)
 			{
@@ -130,11 +105,6 @@ namespace UnityEngine
 				return;
 			}
 			double now = AudioSettings.dspTime;
-			if (m_endDsp >= 0 && now >= m_endDsp)
-			{
-				Stop();
-				return;
-			}
 			if (m_startDsp >= 0)
 			{
 				if (now < m_startDsp)

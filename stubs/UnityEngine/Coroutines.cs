@@ -18,7 +18,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_owner;
 		internal IEnumerator m_routine;
-		internal string m_methodName;
 		internal object m_wait;
 		internal double m_resumeTime;
 		internal int m_frame;

@@ -138,27 +138,23 @@ namespace UnityEngine
 		public static void Swipe(Vector2 delta)
 		{
 			Vector2 centre = new Vector2(screenWidth * 0.5f, screenHeight * 0.5f);
-			QueueTouch(TouchPhase.Began, centre, Vector2.zero);
-			QueueTouch(TouchPhase.Moved, centre + delta, delta);
-			QueueTouch(TouchPhase.Ended, centre + delta, Vector2.zero);
+			QueueTouch(TouchPhase.Began, centre);
+			QueueTouch(TouchPhase.Moved, centre + delta);
+			QueueTouch(TouchPhase.Ended, centre + delta);
 		}
 
 		public static void Tap()
 		{
 			Vector2 centre = new Vector2(screenWidth * 0.5f, screenHeight * 0.5f);
-			QueueTouch(TouchPhase.Began, centre, Vector2.zero);
-			QueueTouch(TouchPhase.Ended, centre, Vector2.zero);
+			QueueTouch(TouchPhase.Began, centre);
+			QueueTouch(TouchPhase.Ended, centre);
 		}
 
-		static void QueueTouch(TouchPhase phase, Vector2 position, Vector2 delta)
+		static void QueueTouch(TouchPhase phase, Vector2 position)
 		{
 			Touch t = new Touch();
-			t.fingerId = 0;
 			t.phase = phase;
 			t.position = position;
-			t.deltaPosition = delta;
-			t.deltaTime = frameTime;
-			t.tapCount = 1;
 			s_touchFrames.Enqueue(new Touch[] { t });
 		}
 
@@ -172,19 +168,6 @@ namespace UnityEngine
 					CallMethod(b, "OnApplicationPause", paused, true);
 				}
 			}
-		}
-
-		// Application.Quit: OnApplicationQuit to every live behaviour, then PlayerPrefs are saved as Unity does.
-		public static void Quit()
-		{
-			foreach (MonoBehaviour b in s_behaviours.ToArray())
-			{
-				if (IsLive(b))
-				{
-					CallMethod(b, "OnApplicationQuit", null, false);
-				}
-			}
-			PlayerPrefs.Save();
 		}
 
 		public static void Run(float seconds)
@@ -294,7 +277,7 @@ namespace UnityEngine
 			frameTime = 1f / 60f;
 			resourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
 			Social.Active = null;
-			Random.seed = 12345;
+			Random.s_random = new System.Random(12345);
 		}
 
 		// ---- lifecycle
@@ -366,7 +349,7 @@ namespace UnityEngine
 			}
 			if (!b.m_destroyed && !b.m_gameObject.activeInHierarchy)
 			{
-				StopCoroutines(b, null, null);
+				StopCoroutines(b);
 			}
 		}
 
@@ -450,10 +433,6 @@ namespace UnityEngine
 					go.transform.m_parent.m_children.Remove(go.transform);
 				}
 			}
-			else if (component is Transform)
-			{
-				Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-			}
 			else if (component != null)
 			{
 				DisableForDestroy(component);
@@ -498,8 +477,8 @@ namespace UnityEngine
 				{
 					CallMethod(b, "OnDestroy", null, false);
 				}
-				StopCoroutines(b, null, null);
-				CancelInvoke(b, null);
+				StopCoroutines(b);
+				CancelInvoke(b);
 			}
 			c.m_destroyed = true;
 		}
@@ -543,10 +522,10 @@ namespace UnityEngine
 		internal static object CallMethod(MonoBehaviour b, string name, object arg, bool hasArg)
 		{
 			bool received;
-			return CallMethod(b, name, arg, hasArg, true, out received);
+			return CallMethod(b, name, arg, hasArg, out received);
 		}
 
-		internal static object CallMethod(MonoBehaviour b, string name, object arg, bool hasArg, bool runRoutine, out bool received)
+		internal static object CallMethod(MonoBehaviour b, string name, object arg, bool hasArg, out bool received)
 		{
 			MethodInfo[] candidates = FindMethods(b.GetType(), name);
 			received = candidates.Length > 0;
@@ -584,9 +563,9 @@ namespace UnityEngine
 				return null;
 			}
 			IEnumerator routine = result as IEnumerator;
-			if (routine != null && runRoutine)
+			if (routine != null)
 			{
-				StartCoroutine(b, routine, name);
+				StartCoroutine(b, routine);
 			}
 			return result;
 		}
@@ -616,7 +595,7 @@ namespace UnityEngine
 				if (b != null && !b.m_destroyed)
 				{
 					bool received;
-					CallMethod(b, name, arg, true, true, out received);
+					CallMethod(b, name, arg, true, out received);
 					if (received)
 					{
 						count++;
@@ -628,12 +607,11 @@ namespace UnityEngine
 
 		// ---- coroutines
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine co = new Coroutine();
 			co.m_owner = owner;
 			co.m_routine = routine;
-			co.m_methodName = methodName;
 			if (routine == null || !IsLive(owner))
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
@@ -675,7 +653,7 @@ namespace UnityEngine
 			object wait = co.m_routine.Current;
 			if (wait is IEnumerator)
 			{
-				wait = StartCoroutine(co.m_owner, (IEnumerator)wait, null);
+				wait = StartCoroutine(co.m_owner, (IEnumerator)wait);
 			}
 			else if (wait is WaitForSeconds)
 			{
@@ -717,11 +695,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, object routine, string methodName)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in s_coroutines.ToArray())
 			{
-				if (co.m_owner == (object)owner && (routine == null || co == routine || co.m_routine == routine) && (methodName == null || co.m_methodName == methodName))
+				if (co.m_owner == (object)owner)
 				{
 					co.m_done = true;
 					s_coroutines.Remove(co);
@@ -741,14 +719,9 @@ namespace UnityEngine
 			s_invokes.Add(inv);
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string name)
+		internal static void CancelInvoke(MonoBehaviour owner)
 		{
-			s_invokes.RemoveAll(i => i.owner == (object)owner && (name == null || i.name == name));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return s_invokes.Exists(i => i.owner == (object)owner && (name == null || i.name == name));
+			s_invokes.RemoveAll(i => i.owner == (object)owner);
 		}
 
 		static void RunInvokes()
@@ -770,7 +743,7 @@ namespace UnityEngine
 				if (!inv.owner.m_destroyed)
 				{
 					bool received;
-					CallMethod(inv.owner, inv.name, null, false, true, out received);
+					CallMethod(inv.owner, inv.name, null, false, out received);
 					if (!received)
 					{
 						Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.name + " couldn't be called.");

@@ -6,14 +6,12 @@ namespace UnityEngine
 	public enum FontStyle
 	{
 		Normal,
-		Bold,
-		Italic,
-		BoldAndItalic
+		Bold
 	}
 
 	public enum TextAnchor
 	{
-		UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
+		UpperLeft, UpperCenter, MiddleCenter
 	}
 
 	public class GUIContent
@@ -88,7 +86,6 @@ namespace UnityEngine
 		public static void Box(Rect position, string text) { }
 
 		// No pointer input reaches the GUI, so a button is never pressed.
-		public static bool Button(Rect position, string text) { return false; }
 		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
 	}
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
 		internal bool m_prefab;
 		Transform m_transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			m_name = name;
@@ -28,18 +26,9 @@ namespace UnityEngine
 			EngineHost.s_objects.Add(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		public Transform transform { get { return m_transform; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get { return m_layer; } set { m_layer = value; } }
-		public string tag { get { return m_tag; } set { m_tag = value; } }
+		public string tag { set { m_tag = value; } }
 		public bool activeSelf { get { return m_activeSelf; } }
 
 		public bool activeInHierarchy
@@ -49,14 +38,6 @@ namespace UnityEngine
 
 		// Not part of a prefab template: receives messages and is found by Find/FindObjectsOfType.
 		internal bool inScene { get { return !m_destroyed && !m_transform.root.m_gameObject.m_prefab; } }
-
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-
-		public bool CompareTag(string tag) { return m_tag == tag; }
 
 		public void SetActive(bool value)
 		{
@@ -71,11 +52,6 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
-			if (componentType == typeof(Transform))
-			{
-				Debug.LogError("Can't add component 'Transform' to " + m_name + " because such a component is already added to the game object!");
-				return null;
-			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_gameObject = this;
 			m_components.Add(c);
@@ -250,8 +226,6 @@ namespace UnityEngine
 			CheckReceiver(received, methodName, options);
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
@@ -271,25 +245,6 @@ namespace UnityEngine
 				received += child.m_gameObject.Broadcast(methodName, parameter);
 			}
 			return received;
-		}
-
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			int received = 0;
-			if (inScene)
-			{
-				for (Transform t = m_transform; t != null; t = t.m_parent)
-				{
-					if (t.m_gameObject.activeInHierarchy)
-					{
-						received += EngineHost.SendToObject(t.m_gameObject, methodName, value);
-					}
-				}
-			}
-			CheckReceiver(received, methodName, options);
 		}
 
 		void CheckReceiver(int received, string methodName, SendMessageOptions options)
@@ -327,14 +282,6 @@ namespace UnityEngine
 			}
 			return !rooted || t == null;
 		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{

@@ -17,8 +17,8 @@ namespace UnityEngine
 
 		public string name
 		{
-			get { Component c = this as Component; return c != null && c.m_gameObject != null ? c.m_gameObject.m_name : m_name; }
-			set { Component c = this as Component; if (c != null && c.m_gameObject != null) c.m_gameObject.m_name = value; else m_name = value; }
+			get { Component c = this as Component; return c != null ? c.m_gameObject.m_name : m_name; }
+			set { Component c = this as Component; if (c != null) c.m_gameObject.m_name = value; else m_name = value; }
 		}
 
 		public int GetInstanceID() { return m_instanceId; }
@@ -52,25 +52,10 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!IsNull(obj))
-			{
-				EngineHost.DestroyNow(obj);
-			}
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target as GameObject;
-			if (go == null && target is Component)
-			{
-				go = ((Component)target).gameObject;
-			}
-			if (go != null)
-			{
-				go.transform.root.gameObject.m_dontDestroyOnLoad = true;
-			}
+			GameObject go = target as GameObject ?? ((Component)target).gameObject;
+			go.transform.root.gameObject.m_dontDestroyOnLoad = true;
 		}
 
 		public static Object FindObjectOfType(Type type)
@@ -116,17 +101,12 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Clone(original, null, false, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Clone(original, null, false, true, position, rotation);
+			return Clone(original, null, false);
 		}
 
 		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
 		{
-			return Clone(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity);
+			return Clone(original, parent, worldPositionStays);
 		}
 
 		protected virtual Object CloneAsset()
@@ -136,12 +116,8 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static Object Clone(Object original, Transform parent, bool worldPositionStays, bool place, Vector3 position, Quaternion rotation)
+		static Object Clone(Object original, Transform parent, bool worldPositionStays)
 		{
-			if (IsNull(original))
-			{
-				throw new ArgumentException("The Object you want to instantiate is null.");
-			}
 			GameObject source = original as GameObject;
 			if (source == null && original is Component)
 			{
@@ -168,15 +144,9 @@ namespace UnityEngine
 					}
 				}
 				clone.m_name = source.m_name + "(Clone)";
-				Transform t = clone.transform;
 				if (parent != null)
 				{
-					t.SetParent(parent, worldPositionStays);
-				}
-				if (place)
-				{
-					t.position = position;
-					t.rotation = rotation;
+					clone.transform.SetParent(parent, worldPositionStays);
 				}
 			}
 			finally

@@ -58,7 +58,6 @@ namespace UnityEngine
 			}
 			hitInfo.point = point;
 			hitInfo.normal = normal;
-			hitInfo.distance = distance;
 			hitInfo.collider = this;
 			return true;
 		}
@@ -70,14 +69,6 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 
 		internal override Bounds LocalBounds() { return new Bounds(center, size); }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-
-		internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2f); }
 	}
 
 	public class CapsuleCollider : Collider
@@ -113,33 +104,37 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public int triangleIndex { get; set; }
+		public int triangleIndex { get; }
 		public Collider collider { get; set; }
 	}
 
 	public struct ContactPoint
 	{
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public Collider otherCollider { get; set; }
+		public ContactPoint(Vector3 normal, Collider otherCollider)
+		{
+			this.normal = normal;
+			this.otherCollider = otherCollider;
+		}
+
+		public Vector3 normal { get; }
+		public Collider otherCollider { get; }
 	}
 
-	// Collisions are not simulated; the host builds one to send OnCollisionEnter/Stay.
+	// Collisions are not simulated: the host builds one and sends it as a message.
 	public class Collision
 	{
-		public Collider collider { get; set; }
-		public ContactPoint[] contacts { get; set; }
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+		public Collision(params ContactPoint[] contacts)
+		{
+			this.contacts = contacts;
+		}
+
+		public ContactPoint[] contacts { get; }
 	}
 
 	public static class Physics
 	{
 		static bool[,] s_ignore = new bool[32, 32];
 		static HashSet<long> s_overlaps = new HashSet<long>();
-		static Dictionary<long, KeyValuePair<Collider, Collider>> s_pairs = new Dictionary<long, KeyValuePair<Collider, Collider>>();
-
-		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
 
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
 		{
@@ -158,17 +153,10 @@ namespace UnityEngine
 			return false;
 		}
 
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
-
 		internal static void Reset()
 		{
 			s_ignore = new bool[32, 32];
 			s_overlaps.Clear();
-			s_pairs.Clear();
 		}
 
 		static bool Usable(Collider c)
@@ -182,7 +170,7 @@ namespace UnityEngine
 			return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
 		}
 
-		// One fixed step: OnTriggerEnter when bounds start to overlap, OnTriggerExit when they stop.
+		// One fixed step: OnTriggerEnter when bounds start to overlap.
 		internal static void UpdateTriggers()
 		{
 			List<Collider> live = new List<Collider>();
@@ -213,43 +201,26 @@ namespace UnityEngine
 					now.Add(key);
 					if (!s_overlaps.Contains(key))
 					{
-						s_pairs[key] = new KeyValuePair<Collider, Collider>(a, b);
-						entered.Add(s_pairs[key]);
+						entered.Add(new KeyValuePair<Collider, Collider>(a, b));
 					}
-				}
-			}
-			List<KeyValuePair<Collider, Collider>> exited = new List<KeyValuePair<Collider, Collider>>();
-			foreach (long key in s_overlaps)
-			{
-				if (!now.Contains(key))
-				{
-					exited.Add(s_pairs[key]);
-					s_pairs.Remove(key);
 				}
 			}
 			s_overlaps = now;
 			foreach (KeyValuePair<Collider, Collider> pair in entered)
 			{
-				Notify(pair.Key, pair.Value, "OnTriggerEnter");
-			}
-			foreach (KeyValuePair<Collider, Collider> pair in exited)
-			{
-				if (Usable(pair.Key) && Usable(pair.Value))
-				{
-					Notify(pair.Key, pair.Value, "OnTriggerExit");
-				}
+				Notify(pair.Key, pair.Value);
 			}
 		}
 
-		static void Notify(Collider a, Collider b, string message)
+		static void Notify(Collider a, Collider b)
 		{
 			if (Usable(a) && Usable(b))
 			{
-				EngineHost.SendToObject(a.m_gameObject, message, b);
+				EngineHost.SendToObject(a.m_gameObject, "OnTriggerEnter", b);
 			}
 			if (Usable(a) && Usable(b))
 			{
-				EngineHost.SendToObject(b.m_gameObject, message, a);
+				EngineHost.SendToObject(b.m_gameObject, "OnTriggerEnter", a);
 			}
 		}
 	}

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's rendering types: Renderer, Material, Shader, Texture, Camera, Projector; they keep what is set, nothing is drawn (not the real engine).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,8 +6,6 @@ namespace UnityEngine
 	public enum CameraClearFlags
 	{
 		Skybox = 1,
-		SolidColor = 2,
-		Depth = 3,
 		Nothing = 4
 	}
 
@@ -21,11 +18,8 @@ namespace UnityEngine
 		bool[] m_instanced = new bool[0];
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-		[field: SerializeField]
-		public bool castShadows { get; set; } = true;
-		[field: SerializeField]
-		public bool receiveShadows { get; set; } = true;
-		public bool isVisible { get { return m_enabled && m_gameObject.activeInHierarchy; } }
+		public bool castShadows { get; set; }
+		public bool receiveShadows { get; set; }
 
 		internal Bounds localBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
 
@@ -66,7 +60,6 @@ namespace UnityEngine
 				}
 				return result;
 			}
-			set { sharedMaterials = value; }
 		}
 
 		Material Instanced(int index)
@@ -114,21 +107,13 @@ namespace UnityEngine
 
 		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
 		public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
-		public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
 		public static void SetGlobalVector(string propertyName, Vector4 vec) { s_globalVectors[propertyName] = vec; }
-
-		public static Vector4 GetGlobalVector(string propertyName)
-		{
-			Vector4 v;
-			return s_globalVectors.TryGetValue(propertyName, out v) ? v : Vector4.zero;
-		}
 	}
 
 	public class Material : Object
 	{
 		Dictionary<string, Vector4> m_vectors = new Dictionary<string, Vector4>();
 		Dictionary<string, float> m_floats = new Dictionary<string, float>();
-		Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 		Dictionary<string, string> m_tags = new Dictionary<string, string>();
 
 		public Shader shader;
@@ -156,7 +141,6 @@ namespace UnityEngine
 			mainTextureScale = source.mainTextureScale;
 			m_vectors = new Dictionary<string, Vector4>(source.m_vectors);
 			m_floats = new Dictionary<string, float>(source.m_floats);
-			m_textures = new Dictionary<string, Texture>(source.m_textures);
 			m_tags = new Dictionary<string, string>(source.m_tags);
 		}
 
@@ -168,12 +152,10 @@ namespace UnityEngine
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		public void SetColor(string propertyName, Color color) { m_vectors[propertyName] = color; }
 		public void SetVector(string propertyName, Vector4 vector) { m_vectors[propertyName] = vector; }
 		public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
-		public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
 
 		public Color GetColor(string propertyName)
 		{
@@ -181,27 +163,10 @@ namespace UnityEngine
 			return m_vectors.TryGetValue(propertyName, out v) ? (Color)v : Color.white;
 		}
 
-		public Vector4 GetVector(string propertyName)
-		{
-			Vector4 v;
-			return m_vectors.TryGetValue(propertyName, out v) ? v : Vector4.zero;
-		}
-
 		public float GetFloat(string propertyName)
 		{
 			float f;
 			return m_floats.TryGetValue(propertyName, out f) ? f : 0f;
-		}
-
-		public Texture GetTexture(string propertyName)
-		{
-			Texture t;
-			return m_textures.TryGetValue(propertyName, out t) ? t : null;
-		}
-
-		public bool HasProperty(string propertyName)
-		{
-			return m_vectors.ContainsKey(propertyName) || m_floats.ContainsKey(propertyName) || m_textures.ContainsKey(propertyName);
 		}
 
 		// Shader tags are not loaded; the host sets them with SetOverrideTag.
@@ -212,8 +177,6 @@ namespace UnityEngine
 			string v;
 			return m_tags.TryGetValue(tag, out v) ? v : defaultValue;
 		}
-
-		public string GetTag(string tag, bool searchFallbacks) { return GetTag(tag, searchFallbacks, ""); }
 	}
 
 	public class Texture : Object
@@ -276,9 +239,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public Shader replacementShader { get { return m_replacementShader; } }
-
 		public void CopyFrom(Camera other)
 		{
 			fieldOfView = other.fieldOfView;
@@ -299,40 +259,11 @@ namespace UnityEngine
 			m_replacementShader = shader;
 			m_replacementTag = replacementTag;
 		}
-
-		public void ResetReplacementShader()
-		{
-			m_replacementShader = null;
-			m_replacementTag = null;
-		}
-
-		Vector2 HalfSize(float z)
-		{
-			float h = orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return new Vector2(h * aspect, h);
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			Vector2 half = HalfSize(p.z);
-			return new Vector3((p.x / half.x + 1f) * 0.5f * Screen.width, (p.y / half.y + 1f) * 0.5f * Screen.height, p.z);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			Vector2 half = HalfSize(position.z);
-			Vector3 p = new Vector3((position.x / Screen.width * 2f - 1f) * half.x, (position.y / Screen.height * 2f - 1f) * half.y, position.z);
-			return transform.position + transform.rotation * p;
-		}
 	}
 
 	public class Projector : Behaviour
 	{
 		public int ignoreLayers;
 		public Material material;
-		public float fieldOfView = 30f;
-		public float nearClipPlane = 0.1f;
-		public float farClipPlane = 100f;
 	}
 }

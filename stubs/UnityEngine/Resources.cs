@@ -9,11 +9,9 @@ namespace UnityEngine
 	{
 		byte[] m_bytes;
 
-		public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		public TextAsset(byte[] bytes) { m_bytes = bytes ?? new byte[0]; }
 
 		public string text { get { return Encoding.UTF8.GetString(m_bytes); } }
-		public byte[] bytes { get { return m_bytes; } }
 
 		public override string ToString() { return text; }
 	}

@@ -7,7 +7,6 @@ namespace UnityEngine.SocialPlatforms
 {
 	public interface ILocalUser
 	{
-		bool authenticated { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
@@ -25,10 +24,7 @@ namespace UnityEngine.SocialPlatforms
 		public void Authenticate(Action<bool> callback)
 		{
 			authenticated = true;
-			if (callback != null)
-			{
-				callback(true);
-			}
+			callback(true);
 		}
 	}
 
@@ -48,10 +44,7 @@ namespace UnityEngine.SocialPlatforms
 			{
 				achievements[achievementID] = progress;
 			}
-			if (callback != null)
-			{
-				callback(ok);
-			}
+			callback(ok);
 		}
 
 		public void ReportScore(long score, string board, Action<bool> callback)
@@ -61,10 +54,7 @@ namespace UnityEngine.SocialPlatforms
 			{
 				scores[board] = score;
 			}
-			if (callback != null)
-			{
-				callback(ok);
-			}
+			callback(ok);
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace DeltaDNA
 
 		public void RecordEvent(string eventName, EventBuilder eventParams)
 		{
-			Dictionary<string, object> parameters = eventParams != null ? eventParams.ToDictionary() : new Dictionary<string, object>();
+			Dictionary<string, object> parameters = eventParams.ToDictionary();
 			RecordedEvents.Add(new KeyValuePair<string, Dictionary<string, object>>(eventName, parameters));
 			UnityEngine.Debug.Log("DDNA event " + eventName + " " + EventBuilder.Format(parameters));
 		}

@@ -48,10 +48,7 @@ public static class FB
 	public static void Init(Action onInitComplete)
 	{
 		IsInitialized = true;
-		if (onInitComplete != null)
-		{
-			onInitComplete();
-		}
+		onInitComplete();
 	}
 
 	public static void Login(string scope, FacebookDelegate callback)
@@ -100,10 +97,7 @@ public static class FB
 		{
 			result = new FBResult(null, e.Message);
 		}
-		if (callback != null)
-		{
-			callback(result);
-		}
+		callback(result);
 	}
 
 	public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription, string picture, FacebookDelegate callback)
@@ -112,13 +106,10 @@ public static class FB
 			? new FBResult(Json.Serialize(new Dictionary<string, object>() { { "id", UserId + "_" + (++m_lastPostId) } }), null)
 			: new FBResult(null, "not logged in");
 		Debug.Log("FB: feed post '" + linkName + "' " + link + (result.Error != null ? " failed: " + result.Error : ""));
-		if (callback != null)
-		{
-			callback(result);
-		}
+		callback(result);
 	}
 
-	public static void AppRequest(string message, FacebookDelegate callback = null)
+	public static void AppRequest(string message, FacebookDelegate callback)
 	{
 		FBResult result;
 		if (!IsLoggedIn)
@@ -135,10 +126,7 @@ public static class FB
 			result = new FBResult(Json.Serialize(new Dictionary<string, object>() { { "request", (++m_lastPostId).ToString() }, { "to", to } }), null);
 		}
 		Debug.Log("FB: app request '" + message + "'" + (result.Error != null ? " failed: " + result.Error : ""));
-		if (callback != null)
-		{
-			callback(result);
-		}
+		callback(result);
 	}
 
 	// The graph answer for a query, or InvalidOperationException with the error text.
@@ -185,7 +173,7 @@ public static class FB
 		{
 			long score;
 			string text;
-			if (formData == null || !formData.TryGetValue("score", out text) || !long.TryParse(text, out score))
+			if (!formData.TryGetValue("score", out text) || !long.TryParse(text, out score))
 			{
 				throw new InvalidOperationException("score missing or not a number");
 			}

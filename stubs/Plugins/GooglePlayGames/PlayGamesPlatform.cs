@@ -50,10 +50,7 @@ namespace GooglePlayGames
 				achievementSteps[achievementID] = total + steps;
 				Debug.Log("PlayGames: achievement " + achievementID + " +" + steps);
 			}
-			if (callback != null)
-			{
-				callback(ok);
-			}
+			callback(ok);
 		}
 
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
@@ -66,10 +63,7 @@ namespace GooglePlayGames
 				achievementProgress[achievementID] = Math.Max(previous, progress);
 				Debug.Log("PlayGames: achievement " + achievementID + " at " + progress + "%");
 			}
-			if (callback != null)
-			{
-				callback(ok);
-			}
+			callback(ok);
 		}
 
 		public void ReportScore(long score, string board, Action<bool> callback)
@@ -83,10 +77,7 @@ namespace GooglePlayGames
 					leaderboardScores[board] = score;
 				}
 			}
-			if (callback != null)
-			{
-				callback(ok);
-			}
+			callback(ok);
 		}
 	}
 }

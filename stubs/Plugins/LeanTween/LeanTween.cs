@@ -1,5 +1,4 @@
 // Stand-in for LeanTween (hashtable-options form): tweens advanced each frame by a hidden runner object.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -53,20 +52,12 @@ public static class LeanTween
 		tween.from = gameObject.transform.localScale;
 		tween.to = to;
 		tween.time = time;
-		if (optional != null && optional["ease"] is LeanTweenType)
+		if (optional["ease"] is LeanTweenType)
 		{
 			tween.ease = (LeanTweenType)optional["ease"];
 		}
 		Runner().tweens.Add(tween);
 		return tween;
-	}
-
-	public static void cancel(GameObject gameObject)
-	{
-		if (m_runner != null)
-		{
-			m_runner.tweens.RemoveAll(t => t.gameObject == gameObject);
-		}
 	}
 
 	private static LeanTweenRunner Runner()
@@ -96,7 +87,7 @@ public class LeanTweenRunner : MonoBehaviour
 				continue;
 			}
 			tween.passed += Time.deltaTime;
-			float t = tween.time > 0f ? Mathf.Min(1f, tween.passed / tween.time) : 1f;
+			float t = Mathf.Min(1f, tween.passed / tween.time);
 			tween.gameObject.transform.localScale = tween.from + (tween.to - tween.from) * tween.Ease(t);
 			if (t >= 1f)
 			{

@@ -5,11 +5,7 @@ namespace PlayFab.ClientModels
 {
 	public enum UserOrigination
 	{
-		Organic,
-		Android,
-		IOS,
-		Facebook,
-		CustomId
+		Android
 	}
 
 	public class LoginWithAndroidDeviceIDRequest
@@ -23,7 +19,6 @@ namespace PlayFab.ClientModels
 	{
 		public string PlayFabId { get; set; }
 		public string SessionTicket { get; set; }
-		public bool NewlyCreated { get; set; }
 	}
 
 	public class LinkFacebookAccountRequest
@@ -39,14 +34,8 @@ namespace PlayFab.ClientModels
 	{
 	}
 
-	public class FriendInfo
-	{
-		public string FriendPlayFabId { get; set; }
-	}
-
 	public class GetFriendsListResult
 	{
-		public List<FriendInfo> Friends = new List<FriendInfo>();
 	}
 
 	public class AddUserVirtualCurrencyRequest
@@ -57,9 +46,7 @@ namespace PlayFab.ClientModels
 
 	public class ModifyUserVirtualCurrencyResult
 	{
-		public string PlayFabId { get; set; }
 		public string VirtualCurrency { get; set; }
-		public int BalanceChange { get; set; }
 		public int Balance { get; set; }
 	}
 
@@ -72,8 +59,6 @@ namespace PlayFab.ClientModels
 
 	public class ItemInstance
 	{
-		public string ItemId { get; set; }
-		public string ItemInstanceId { get; set; }
 		public string DisplayName { get; set; }
 	}
 

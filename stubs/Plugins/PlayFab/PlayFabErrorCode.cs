@@ -3,8 +3,6 @@ namespace PlayFab
 {
 	public enum PlayFabErrorCode
 	{
-		Unknown,
-		Success,
 		InvalidParams,
 		AccountNotFound,
 		NotAuthenticated,

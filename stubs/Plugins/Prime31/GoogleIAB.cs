@@ -3,13 +3,10 @@ public class GooglePurchase
 {
 	public enum GooglePurchaseState
 	{
-		Purchased,
-		Canceled,
-		Refunded
+		Purchased
 	}
 
 	public string productId;
-	public string orderId;
 	public GooglePurchaseState purchaseState;
 }
 

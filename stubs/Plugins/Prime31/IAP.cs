@@ -7,9 +7,7 @@ public class IAPProduct
 {
 	public string productId;
 	public string title;
-	public string description;
 	public string price;
-	public string currencySymbol;
 	public string currencyCode;
 }
 
@@ -89,10 +87,7 @@ public static class IAP
 		Debug.Log("IAP: restoring " + owned.Count + " owned purchase(s)");
 		foreach (GooglePurchase purchase in owned)
 		{
-			if (purchase.purchaseState == GooglePurchase.GooglePurchaseState.Purchased)
-			{
-				completionHandler(purchase.productId);
-			}
+			completionHandler(purchase.productId);
 		}
 	}
 
@@ -130,7 +125,6 @@ public static class IAP
 		{
 			GooglePurchase purchase = new GooglePurchase();
 			purchase.productId = productId;
-			purchase.orderId = orderId;
 			purchase.purchaseState = GooglePurchase.GooglePurchaseState.Purchased;
 			m_owned.Add(purchase);
 		}
@@ -147,9 +141,7 @@ public static class IAP
 				IAPProduct product = new IAPProduct();
 				product.productId = productId;
 				product.title = m_catalogue[i, 1];
-				product.description = m_catalogue[i, 1];
 				product.price = "$" + m_catalogue[i, 2];
-				product.currencySymbol = "$";
 				product.currencyCode = "USD";
 				return product;
 			}

@@ -16,13 +16,11 @@ namespace Raven
 
 	public class DownloadEventArgs : EventArgs
 	{
-		public DownloadEventArgs(string url, string httpMessage)
+		public DownloadEventArgs(string httpMessage)
 		{
-			Url = url;
 			HttpMessage = httpMessage;
 		}
 
-		public string Url { get; private set; }
 		public string HttpMessage { get; private set; }
 	}
 

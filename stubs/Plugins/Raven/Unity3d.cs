@@ -54,10 +54,6 @@ namespace Raven
 
 		public string FindResource(string path)
 		{
-			if (string.IsNullOrEmpty(path))
-			{
-				return null;
-			}
 			string fullPath = Path.GetFullPath(Path.Combine(m_packDir, path));
 			return File.Exists(fullPath) ? fullPath : null;
 		}
@@ -89,7 +85,7 @@ namespace Raven
 						message = (int)response.StatusCode + " " + response.ReasonPhrase;
 						if (!response.IsSuccessStatusCode)
 						{
-							queue.Enqueue(() => EventEmitter.RaiseDownloadFailed(this, new DownloadEventArgs(url, message)));
+							queue.Enqueue(() => EventEmitter.RaiseDownloadFailed(this, new DownloadEventArgs(message)));
 							return;
 						}
 						data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
@@ -104,10 +100,10 @@ namespace Raven
 			catch (Exception e)
 			{
 				string error = e.Message;
-				queue.Enqueue(() => EventEmitter.RaiseDownloadFailed(this, new DownloadEventArgs(url, error)));
+				queue.Enqueue(() => EventEmitter.RaiseDownloadFailed(this, new DownloadEventArgs(error)));
 				return;
 			}
-			queue.Enqueue(() => EventEmitter.RaiseDownloadCompleted(this, new DownloadEventArgs(url, message)));
+			queue.Enqueue(() => EventEmitter.RaiseDownloadCompleted(this, new DownloadEventArgs(message)));
 
 			try
 			{
@@ -124,7 +120,7 @@ namespace Raven
 			catch (Exception e)
 			{
 				string error = e.Message;
-				queue.Enqueue(() => EventEmitter.RaiseDownloadFailed(this, new DownloadEventArgs(url, error)));
+				queue.Enqueue(() => EventEmitter.RaiseDownloadFailed(this, new DownloadEventArgs(error)));
 			}
 		}
 

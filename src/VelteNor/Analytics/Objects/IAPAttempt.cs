@@ -20,7 +20,6 @@ namespace VelteNor.Analytics.Objects
 					TryGetValue(productId, out product);
 					return product;
 				}
-				set { base[productId] = value; }
 			}
 		}
 
