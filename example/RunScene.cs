@@ -255,6 +255,14 @@ public static partial class Scenes
 		Make<SpawnAnimation>("Sign", billboard.transform, 0f, 2f).gameObject.AddComponent<MeshRenderer>().sharedMaterial = Mat("Sign");
 
 		TrackKit pickups = Kit("Kit Pickups");
+		// Side walls (layer 27) beside the far lanes along part of this kit, 4.5 high: only here does a
+		// swipe past an outer lane reach the far lane.
+		foreach (float side in new float[] { -1f, 1f })
+		{
+			GameObject wall = Make("Side Wall", pickups.transform, side * (Track.LaneWidth * 2f + 0.85f), 2.25f, -30f);
+			wall.layer = 27;
+			Box(wall, Vector3.zero, new Vector3(0.5f, 4.5f, 40f), false);
+		}
 		OnTrackGroup arc = Make<OnTrackGroup>("Coin Arc", pickups.transform);
 		arc.arc = true;
 		arc.rotateYDelta = 30f;

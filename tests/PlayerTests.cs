@@ -143,10 +143,12 @@ public class PlayerTests
 		Assert.True(player.killed);
 	}
 
+	// Away from a side wall a swipe past the outer lane stumbles; beside the tutorial's second kit's
+	// walls it reaches the far lane, and the runner is pushed back after maxTimeToStayInFarLane.
 	[Theory]
-	[InlineData("left", TrackLane.Left)]
-	[InlineData("right", TrackLane.Right)]
-	public void AFarLaneSwipeWithoutASideWallStumbles(string direction, TrackLane lane)
+	[InlineData("left", TrackLane.Left, TrackLane.FarLeft)]
+	[InlineData("right", TrackLane.Right, TrackLane.FarRight)]
+	public void AFarLaneSwipeReachesTheFarLaneOnlyBesideASideWall(string direction, TrackLane lane, TrackLane farLane)
 	{
 		Player player = Run();
 		Swipe(direction);
@@ -155,6 +157,14 @@ public class PlayerTests
 		Assert.Equal(lane, player.GetCurrentLane());
 		Assert.Equal(1, StatsManager.inst.stumbles);
 		Assert.True(player.vulnerable);
+
+		StepWhile(() => Track.inst.distance < 75f);
+		Program.Apply(direction);
+		EngineHost.Run(0.1f);
+		Assert.Equal(farLane, player.GetCurrentLane());
+		EngineHost.Run(player.maxTimeToStayInFarLane + 0.1f);
+		Assert.Equal(lane, player.GetCurrentLane());
+		Assert.Equal(1, StatsManager.inst.stumbles);
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's physics types: colliders with AABB trigger overlaps, casts that find nothing, the layer collision matrix (not the real engine).
+// Stand-in for the Unity engine's physics types: colliders with AABB trigger overlaps and casts, the layer collision matrix (not the real engine).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -144,13 +144,47 @@ namespace UnityEngine
 
 		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_ignore[layer1, layer2]; }
 
-		// No scene geometry is simulated: casts find nothing.
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
+		// Casts meet the world bounds of the enabled colliders on the mask's layers.
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
+		{
+			RaycastHit hit;
+			foreach (Collider c in OnLayers(layerMask))
+			{
+				if (c.Raycast(new Ray(origin, direction), out hit, maxDistance))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
 
+		// The capsule's box swept along direction: each collider's bounds grow by that box and meet a ray
+		// from its centre. As in the engine, a collider the capsule overlaps at the start is not found.
 		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
+			Vector3 length = point2 - point1;
+			Vector3 size = new Vector3(Mathf.Abs(length.x), Mathf.Abs(length.y), Mathf.Abs(length.z)) + Vector3.one * radius * 2f;
+			Ray ray = new Ray((point1 + point2) * 0.5f, direction);
 			hitInfo = new RaycastHit();
-			return false;
+			float nearest = maxDistance;
+			foreach (Collider c in OnLayers(layerMask))
+			{
+				Bounds b = c.bounds;
+				float distance;
+				if (new Bounds(b.center, b.size + size).IntersectRay(ray, out distance) && distance > 0f && distance <= nearest)
+				{
+					nearest = distance;
+					Vector3 p = ray.GetPoint(distance), lo = b.min, hi = b.max;
+					hitInfo.point = new Vector3(Mathf.Clamp(p.x, lo.x, hi.x), Mathf.Clamp(p.y, lo.y, hi.y), Mathf.Clamp(p.z, lo.z, hi.z));
+					hitInfo.collider = c;
+				}
+			}
+			return hitInfo.collider != null;
+		}
+
+		static List<Collider> OnLayers(int layerMask)
+		{
+			return EngineHost.s_colliders.FindAll(c => Usable(c) && (layerMask & (1 << c.m_gameObject.m_layer)) != 0);
 		}
 
 		internal static void Reset()
