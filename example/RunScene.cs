@@ -30,8 +30,9 @@ public static partial class Scenes
 		cameraObject.AddComponent<Camera>();
 		cameraObject.AddComponent<FollowCameraController>();
 		cameraObject.AddComponent<CameraFade>();
-		// ShieldPowerup and Enemy are internal to the game's assembly, so they are added by name.
-		Make("Shield").AddComponent("ShieldPowerup");
+		// ShieldPowerup and Enemy are internal to the game's assembly, so they are added by name. The
+		// shield overlay sits under the main camera, so it follows the view.
+		Make("Shield", cameraObject.transform).AddComponent("ShieldPowerup");
 
 		Track track = Make<Track>("Track");
 		track.gameObject.AddComponent<AudioSource>();

@@ -13,16 +13,14 @@ public class AudioCategorySettings
 	private bool m_bypassListenerEffects = true;
 
 	/// <summary>
-	/// Starts false, so values loaded from the inspector are not applied by UpdateAudioObject until
-	/// a setter changes one.
+	/// Starts true, so values loaded from the inspector reach every AudioObject passed to
+	/// UpdateAudioObject, as later changes do.
 	/// </summary>
-	private bool m_dirty;
+	private bool m_dirty = true;
 
 	public bool UpdateAudioObject(AudioObject audioObject)
 	{
 		if (!m_dirty) return false;
-		// Clearing here means only the first AudioObject passed in after a change receives it.
-		m_dirty = false;
 
 		audioObject.ApplyCategorySettings(this);
 		return true;

@@ -133,14 +133,15 @@ class AudioEventEmissiveController : MonoBehaviour
         // Alpha falls from 1 to 0 across one beat after each OnTheBeat.
         float pingPong = 1f - Mathf.Clamp01((Time.time - m_beatTime) / m_beatFrequency);
         
-        foreach (Material material in m_sharedMaterials.Values)
+        foreach (KeyValuePair<Material, Material> pair in m_sharedMaterials)
         {
-            // With _TintCount 3 and index 4, 4 % 3 = 1 selects _TintColorOn1. The result is
-            // written into _TintColorOn0, so later reads of slot 0 return the last written colour.
+            // With _TintCount 3 and index 4, 4 % 3 = 1 selects _TintColorOn1. The tints are read
+            // from the original material and the result is written into the copy's _TintColorOn0.
+            Material material = pair.Key;
             int colorIndex = m_tintColorIndex % (int)material.GetFloat("_TintCount");
             Color color = material.GetColor(kTintColorNames[colorIndex]);
             color.a = pingPong;
-            material.SetColor(kTintColorNames[0], color);
+            pair.Value.SetColor(kTintColorNames[0], color);
         }
     }
 

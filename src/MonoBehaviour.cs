@@ -32,6 +32,15 @@ public class MonoBehaviour : UnityEngine.MonoBehaviour
 	/// </summary>
 	public static Object Instantiate(Object original, Transform parent, Space space)
 	{
-		return Instantiate(original, parent, space == Space.World);
+		return UnityEngine.Object.Instantiate(original, parent, space == Space.World);
+	}
+
+	/// <summary>
+	/// True keeps the original's local position, rotation and scale under the parent, as
+	/// Space.Self does; false keeps its world values.
+	/// </summary>
+	public static Object Instantiate(Object original, Transform parent, bool local)
+	{
+		return Instantiate(original, parent, local ? Space.Self : Space.World);
 	}
 }

@@ -91,7 +91,7 @@ public class OnTrack : MonoBehaviour
         }
         else
         {
-            m_prefabInst = Instantiate(m_prefab, transform, false) as OnTrackPrefab;
+            m_prefabInst = Instantiate(m_prefab, transform, true) as OnTrackPrefab;
         }
     }
 

@@ -458,6 +458,8 @@ public class Player : MonoSingleton<Player>
 			{
 				m_EndInvincibleTime = 0f;
 				m_effectShield.Stop();
+				if (ShieldPowerup.HasInstance())
+					ShieldPowerup.inst.Deactivate();
 			}
 			else
 			{
@@ -483,6 +485,8 @@ public class Player : MonoSingleton<Player>
 		m_EndInvincibleTime = Time.fixedTime + duration;
 
 		m_effectShield.Play();
+		if (ShieldPowerup.HasInstance())
+			ShieldPowerup.inst.Activate();
 	}
 
 	private void UpdateRunEnd()

@@ -41,4 +41,17 @@ public class UIDailyAwardsController : MonoBehaviour
 		Debug.Log("Daily award unlocked: day " + (day + 1) + ", " + coinsPerDay[day] + " coins, " + gemsPerDay[day] + " gems");
 		return true;
 	}
+
+	/// <summary>
+	/// The panel's collect button: pays the saved award into the bank once, then shows the map.
+	/// </summary>
+	public void Collect()
+	{
+		MonoSingleton<StatsManager>.inst.AddTotalCoins(SaveGame.GetLastDailyAwardCoins());
+		MonoSingleton<StatsManager>.inst.AddTotalDiamonds(SaveGame.GetLastDailyAwardGems());
+		SaveGame.SetLastDailyAwardCoins(0);
+		SaveGame.SetLastDailyAwardGems(0);
+		MonoSingleton<StatsManager>.inst.SaveCurrencyNow();
+		PanelController.Instance.ShowMapPanel();
+	}
 }

@@ -91,4 +91,19 @@ public class FrontendTests
 		Assert.Equal(panel == "MapPanel", MapCamera.Instance.enabled);
 		Assert.Equal(index, SaveGame.GetLastDailyAwardIndex());
 	}
+
+	[Fact]
+	public void CollectingTheDailyAwardPaysItOnceAndShowsTheMap()
+	{
+		TestHost.Fresh();
+		TestHost.Run(Scenes.FrontendScene, 0.5f);
+		UIDailyAwardsController daily = PanelController.Instance.DailyRewardsPanel.GetComponent<UIDailyAwardsController>();
+		daily.Collect();
+		daily.Collect();
+
+		Assert.Equal("MapPanel", PanelController.Instance.CurrentPanel.name);
+		// Read back from the saved file.
+		EngineHost.Reset();
+		Assert.Equal(daily.coinsPerDay[0], SaveGame.GetRegularCurrencyNumber());
+	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -96,29 +97,48 @@ public class MiscTests
 		}
 	}
 
+	// The lights of the pickups kit step through their material's two tints, one a beat.
 	[Fact]
-	public void AChangedCategoryVolumeOrBypassReachesTheNextAudioObjectOnce()
+	public void TheEmissiveColourCyclesThroughTheMaterialsTints()
+	{
+		TestHost.Fresh();
+		TestHost.Run("Game", 0.1f);
+		List<Color> colours = new List<Color>();
+		while (Time.time < 4f)
+		{
+			EngineHost.Step();
+			AudioEventEmissive lights = UnityEngine.Object.FindObjectOfType<AudioEventEmissive>();
+			Color colour = lights.renderer.sharedMaterial.GetColor("_TintColorOn0");
+			colour.a = 1f;
+			if (colours.Count == 0 || colours[colours.Count - 1] != colour)
+			{
+				colours.Add(colour);
+			}
+		}
+		Assert.True(colours.Count >= 4, string.Join(", ", colours));
+		Assert.Equal(new HashSet<Color> { Color.magenta, new Color(0f, 1f, 1f) }, new HashSet<Color>(colours));
+	}
+
+	// A volume set in the scene, and a later change, reach every sound played in the category.
+	[Fact]
+	public void ACategorysVolumeReachesEverySoundPlayedInIt()
 	{
 		TestHost.Fresh();
 		AudioCategorySettings settings = new AudioCategorySettings();
+		typeof(AudioCategorySettings).GetField("m_volume", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(settings, 0.5f);
 		AudioManager manager = null;
 		EngineHost.Build(() => manager = new GameObject("AudioManager").AddComponent<AudioManager>());
 		manager.categorySettings = new[] { settings };
 		AudioClip clip = AudioClip.Create("Hit", 44100, 1, 44100, false);
-		Func<AudioSource> play = () =>
+		Func<float> play = () =>
 		{
 			manager.Play(clip);
-			return UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Last();
+			return UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Last().volume;
 		};
 
-		settings.volume = 0.5f;
-		settings.bypassListenerEffects = false;
-		AudioSource first = play();
-		AudioSource second = play();
-
-		Assert.Equal(0.5f, first.volume);
-		Assert.False(first.bypassListenerEffects);
-		Assert.Equal(1f, second.volume);
+		Assert.Equal(new[] { 0.5f, 0.5f }, new[] { play(), play() });
+		settings.volume = 0.25f;
+		Assert.Equal(new[] { 0.25f, 0.25f }, new[] { play(), play() });
 	}
 
 	[Theory]
@@ -237,48 +257,36 @@ public class MiscTests
 	public void PausingSchedulesOneReminderPerIntervalFromTheTemplates()
 	{
 		TestHost.Fresh();
-		Localization.dictionary["English"] = new Dictionary<string, string>
-		{
-			{ "text_lowercase_notif_playme_artist", "{0} misses you" },
-			{ "text_lowercase_notif_playme_song", "play {0} again" },
-			{ "text_lowercase_notif_playme_vip", "vip artist is here" },
-		};
-		try
-		{
-			TestHost.Run(Scenes.FrontendScene, 0.1f);
-			TestHost.Run(Scenes.FrontendScene, 0.1f);
-			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(PlayMeNotifier)));
+		TestHost.Run(Scenes.FrontendScene, 0.1f);
+		TestHost.Run(Scenes.FrontendScene, 0.1f);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(PlayMeNotifier)));
 
-			HashSet<string> texts = new HashSet<string>();
-			for (int i = 0; i < 10; i++)
-			{
-				DateTime now = DateTime.Now;
-				EngineHost.Pause(true);
-				LocalNotification[] scheduled = NotificationServices.scheduledLocalNotifications;
-				Assert.Equal(new[] { 24.0, 72.0 }, scheduled.Select(n => Math.Round((n.fireDate - now).TotalHours, 2)));
-				texts.UnionWith(scheduled.Select(n => n.alertBody));
-				EngineHost.Pause(false);
-				Assert.Empty(NotificationServices.scheduledLocalNotifications);
-			}
-			string[] shoutouts = new[] { "The Lanterns", "Copper Sky", "Ninefold" }.Select(a => a + " misses you")
-				.Concat(new[] { "Night Drive", "Slow Signal", "Glass Highway" }.Select(s => "play " + s + " again")).ToArray();
-			Assert.Subset(new HashSet<string>(shoutouts), texts);
-			Assert.Contains(texts, t => t.EndsWith(" misses you"));
-			Assert.Contains(texts, t => t.StartsWith("play "));
-
-			// With a featured artist the VIP text joins them.
-			FeaturedArtistManager.inst.artists = new[] { new FeaturedArtistManager.ArtistInfo { artist = FeaturedArtist.TheLanterns, artistName = "The Lanterns" } };
-			FeaturedArtistManager.inst.currentArtist = FeaturedArtist.TheLanterns;
-			for (int i = 0; i < 10; i++)
-			{
-				EngineHost.Pause(true);
-				texts.UnionWith(NotificationServices.scheduledLocalNotifications.Select(n => n.alertBody));
-			}
-			Assert.Contains("vip artist is here", texts);
-		}
-		finally
+		HashSet<string> texts = new HashSet<string>();
+		for (int i = 0; i < 10; i++)
 		{
-			Localization.dictionary.Remove("English");
+			DateTime now = DateTime.Now;
+			EngineHost.Pause(true);
+			LocalNotification[] scheduled = NotificationServices.scheduledLocalNotifications;
+			Assert.Equal(new[] { 24.0, 72.0 }, scheduled.Select(n => Math.Round((n.fireDate - now).TotalHours, 2)));
+			texts.UnionWith(scheduled.Select(n => n.alertBody));
+			EngineHost.Pause(false);
+			Assert.Empty(NotificationServices.scheduledLocalNotifications);
 		}
+		// Each reminder names one of the scene's artists or songs, through its template.
+		string[] artists = { "The Lanterns", "Copper Sky", "Ninefold" }, songs = { "Night Drive", "Slow Signal", "Glass Highway" };
+		Assert.All(texts, t => Assert.Contains(artists.Concat(songs), name => t.Contains(name)));
+		string[] shoutouts = artists.Select(a => string.Format(Localization.Get("text_lowercase_notif_playme_artist"), a))
+			.Concat(songs.Select(s => string.Format(Localization.Get("text_lowercase_notif_playme_song"), s))).ToArray();
+		Assert.Subset(new HashSet<string>(shoutouts), texts);
+
+		// With a featured artist the VIP text joins them.
+		FeaturedArtistManager.inst.artists = new[] { new FeaturedArtistManager.ArtistInfo { artist = FeaturedArtist.TheLanterns, artistName = "The Lanterns" } };
+		FeaturedArtistManager.inst.currentArtist = FeaturedArtist.TheLanterns;
+		for (int i = 0; i < 10; i++)
+		{
+			EngineHost.Pause(true);
+			texts.UnionWith(NotificationServices.scheduledLocalNotifications.Select(n => n.alertBody));
+		}
+		Assert.Contains(Localization.Get("text_lowercase_notif_playme_vip"), texts);
 	}
 }

@@ -143,6 +143,20 @@ public class PlayerTests
 		Assert.True(player.killed);
 	}
 
+	[Fact]
+	public void TheShieldOverlayIsOnWhileTheRunnersShieldLasts()
+	{
+		Player player = Run();
+		Behaviour overlay = (Behaviour)UnityEngine.Object.FindObjectOfType(typeof(Player).Assembly.GetType("ShieldPowerup"));
+		Camera camera = overlay.GetComponentInChildren<Camera>();
+		Assert.False(overlay.enabled || camera.enabled);
+		Game.inst.shieldEquipped = true;
+		player.Kill(false);
+		Assert.True(overlay.enabled && camera.enabled);
+		StepWhile(player.IsInvincible);
+		Assert.False(overlay.enabled || camera.enabled);
+	}
+
 	// Away from a side wall a swipe past the outer lane stumbles; beside the tutorial's second kit's
 	// walls it reaches the far lane, and the runner is pushed back after maxTimeToStayInFarLane.
 	[Theory]

@@ -42,7 +42,7 @@ public class SocialTests
 
 		Assert.Contains(EngineHost.log, l => l.StartsWith("PlayFab: ") && l.EndsWith(" linked to Facebook"));
 		Assert.True(PanelController.Instance.LeaderboardsButton.activeSelf);
-		Assert.Equal(new[] { "1. Ann L. 12,345", "2. text_me 5,000", "3. Bob 800" }, LeaderboardRows());
+		Assert.Equal(new[] { "1. Ann L. 12,345", "2. Me 5,000", "3. Bob 800" }, LeaderboardRows());
 		FacebookUserData ann = FacebookController.Instance.FacebookFriendsList[0];
 		Assert.Equal(3, ann.Level);
 		// Pictures are read by WWW on a background task.

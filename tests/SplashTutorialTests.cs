@@ -24,8 +24,8 @@ public class SplashTutorialTests
 		Assert.Equal(TrackLane.Center, Player.inst.GetCurrentLane());
 		EngineHost.Run(8f);
 
-		Assert.Contains("Popup text: text_tutorial_welcome (4 s)", EngineHost.log);
-		Assert.Contains("Popup text: text_tutorial_roadiebox (4 s)", EngineHost.log);
+		Assert.Contains("Popup text: Welcome! Swipe and jump to the beat. (4 s)", EngineHost.log);
+		Assert.Contains("Popup text: Grab the roadie box for a surprise reward! (4 s)", EngineHost.log);
 		Assert.Contains("Gesture hint: Tap", EngineHost.log);
 		Assert.True(SaveGame.GetCompletedTutorial());
 		Assert.Equal(3, SaveGame.GetGoalStars(0));
