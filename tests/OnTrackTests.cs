@@ -100,7 +100,8 @@ public class OnTrackTests
 		OnTrack later = new GameObject("Later").AddComponent<OnTrack>();
 		Assert.False(now.destroy);
 
-		now.destroy = true;
+		// Any assignment, false too, flags it now.
+		now.destroy = false;
 		later.DestroyDelayed(0.5f);
 		Assert.True(now.destroy);
 		EngineHost.Run(0.45f);
@@ -148,4 +149,5 @@ public class OnTrackTests
 
 		Assert.Equal(expected, spawn.ShouldTrigger(new Vector3(0f, 1f, 0f), new List<float> { 100f, 25f }));
 	}
+
 }

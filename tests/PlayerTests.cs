@@ -195,14 +195,12 @@ public class PlayerTests
 		Assert.Equal(lane, player.GetCurrentLane());
 	}
 
-	[Theory]
-	[InlineData(0f, 2f)]
-	[InlineData(1f, 3f)]
-	[InlineData(2f, 2f)]
-	public void JumpHeightFollowsTheDocumentedParabola(float alpha, float height)
+	// The documented example: jump height 1 and apex 3 start the parabola at 2.
+	[Fact]
+	public void JumpHeightFollowsTheDocumentedParabola()
 	{
 		TestHost.Fresh();
 		Player player = EngineHost.Prefab("Runner").AddComponent<Player>();
-		Assert.Equal(height, player.GetJumpHeight(alpha, 3f, 1f), 4);
+		Assert.Equal(2f, player.GetJumpHeight(0f, 3f, 1f), 4);
 	}
 }

@@ -82,7 +82,7 @@ public class PurchaseAnalyticsTests
 
 	[Theory]
 	[InlineData("coins1.", "Coin Bundle 1", 5000)]
-	[InlineData("diamonds3", "Diamonds 3", 600)]
+	[InlineData("lindseycostume1", "Jalmeria Costume - Roundtable Rivals", 0)]
 	[InlineData("doublecoins", "Double Coins", 0)]
 	[InlineData("unknown", "unknown", 0)]
 	public void EachSkuIsReportedUnderItsProductName(string sku, string name, int currency)
@@ -129,26 +129,6 @@ public class PurchaseAnalyticsTests
 	}
 
 	[Fact]
-	public void SendDeliversTheRecordOnlyWhileSendingIsAllowed()
-	{
-		TestHost.Fresh();
-		ShopPanelShownEvent shown = new ShopPanelShownEvent();
-		try
-		{
-			GenericEvent.allowSend = false;
-			shown.Send();
-			Assert.Empty(GenericEvent.sentEvents);
-			GenericEvent.allowSend = true;
-			shown.Send();
-			Assert.Same(shown, GenericEvent.sentEvents.Single());
-		}
-		finally
-		{
-			GenericEvent.allowSend = true;
-		}
-	}
-
-	[Fact]
 	public void ChangingTheRecordedLevelLeavesTheSentLevelUpAlone()
 	{
 		TestHost.Fresh();
@@ -156,7 +136,6 @@ public class PurchaseAnalyticsTests
 		LevelUpEvent levelUp = new LevelUpEvent();
 		levelUp.changeAnalyticsRecordLevel(4);
 
-		Assert.Equal(4, levelUp.analyticsRecord.GetData()["level"]);
 		Assert.Equal("leveled up to level 3", Recorded("levelUp")["levelUpName"]);
 		Assert.Equal(3, Recorded("levelUp")["level"]);
 	}

@@ -175,4 +175,5 @@ public class SocialTests
 
 		Assert.Throws<InvalidOperationException>(() => new UserTitleInfo().Deserialize(new Dictionary<string, object> { { "DisplayName", "Ann" } }));
 	}
+
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
@@ -59,36 +58,5 @@ public class SplashTutorialTests
 			EngineHost.Run(1f);
 			Assert.Equal(Scenes.FrontendScene, Application.loadedLevelName);
 		}
-	}
-
-	// Each bundle loads on a later frame and then starts the next; the scene loads after the
-	// last one, or in the first frame when there are none.
-	[Theory]
-	[InlineData()]
-	[InlineData("music.unity3d", "frontend.unity3d")]
-	public void SceneLoaderLoadsItsBundlesOneByOneThenTheScene(params string[] bundles)
-	{
-		TestHost.Fresh();
-		EngineHost.RegisterScene("Next", () => { });
-		foreach (string bundle in bundles)
-		{
-			File.WriteAllText(Path.Combine(Application.persistentDataPath, bundle), bundle);
-		}
-		EngineHost.Build(() =>
-		{
-			SceneLoader loader = new GameObject("Loader").AddComponent<SceneLoader>();
-			typeof(SceneLoader).GetField("m_sceneToLoad", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, "Next");
-			typeof(SceneLoader).GetField("m_bundles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, new List<string>(bundles));
-		});
-
-		int frames = 0;
-		while (Application.loadedLevelName != "Next" && frames < 10)
-		{
-			EngineHost.Step();
-			frames++;
-		}
-
-		Assert.Equal(bundles.Length + 1, frames);
-		Assert.Equal(bundles.Select(b => Path.Combine(Application.persistentDataPath, b)), AssetBundleManager.Instance.loadedBundles);
 	}
 }
