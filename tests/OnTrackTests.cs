@@ -150,4 +150,54 @@ public class OnTrackTests
 		Assert.Equal(expected, spawn.ShouldTrigger(new Vector3(0f, 1f, 0f), new List<float> { 100f, 25f }));
 	}
 
+	// The hazards kit, the run's third, has a car at 128 driving at the runner, a ramp up to a
+	// glider at 140, a ring at 152 and an enemy at 174, all in the centre lane.
+	[Fact]
+	public void AVehicleDrivesAtItsSpeedToMeetTheRunnerAtItsPlace()
+	{
+		StartRun();
+		RunTo(100f);
+		Vehicle car = Object.FindObjectOfType<Vehicle>();
+		Vector3 start = car.transform.position;
+		EngineHost.Step();
+		Assert.Equal(start + Vector3.forward * car.speed * Time.deltaTime, car.transform.position);
+		while (Player.inst.position.z > car.transform.parent.position.z)
+		{
+			EngineHost.Step();
+		}
+		Assert.InRange(car.transform.position.z - car.transform.parent.position.z, -0.5f, 0.5f);
+	}
+
+	[Fact]
+	public void TheGliderStartsAGlideThatPassesThroughTheLiftedRing()
+	{
+		StartRun();
+		RunTo(138f);
+		Assert.False(Player.inst.IsGliding());
+		RunTo(142f);
+		Assert.True(Player.inst.IsGliding());
+		Collider ring = Object.FindObjectOfType<GlidingTargetPositioner>().transform.parent.collider;
+		while (Player.inst.position.z > ring.transform.position.z)
+		{
+			EngineHost.Step();
+		}
+		Assert.True(ring.bounds.Intersects(Player.inst.GetCapsuleCollider().bounds));
+	}
+
+	// The host sends the enemy's fire animation event.
+	[Theory]
+	[InlineData(null, true)]
+	[InlineData("left", false)]
+	public void AnEnemyKillsTheRunnerInItsLaneOnly(string gesture, bool killed)
+	{
+		StartRun();
+		RunTo(100f);
+		if (gesture != null)
+		{
+			Program.Apply(gesture);
+		}
+		RunTo(171f);
+		Program.Apply("Enemy.OnFireStart");
+		Assert.Equal(killed, Player.inst.killed);
+	}
 }

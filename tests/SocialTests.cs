@@ -176,4 +176,20 @@ public class SocialTests
 		Assert.Throws<InvalidOperationException>(() => new UserTitleInfo().Deserialize(new Dictionary<string, object> { { "DisplayName", "Ann" } }));
 	}
 
+	// With the map open before the login, the rows are laid out once; the pictures come later.
+	[Fact]
+	public void EachPictureLandsOnItsOwnFriendsRow()
+	{
+		TestHost.Fresh();
+		FB.SetFriends(("2", "Ann Lee", 12345), ("3", "Bob", 800));
+		TestHost.Run(Scenes.FrontendScene, 0.5f);
+		Program.Apply("PanelController.ShowMapPanel");
+		EngineHost.Step();
+		Program.Apply("PanelController.FacebookLogin");
+		LeaderboardEntry[] rows = UnityEngine.Object.FindObjectsOfType<LeaderboardEntry>();
+
+		Assert.Equal(3, rows.Length);
+		Assert.True(SpinWait.SpinUntil(() => { EngineHost.Step(); return rows.All(r => r.UserData.Picture != null); }, 5000));
+		Assert.All(rows, r => Assert.Same(r.UserData.Picture, r.PhotoTexture.mainTexture));
+	}
 }
