@@ -8,7 +8,6 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Infinity = float.PositiveInfinity;
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
@@ -44,31 +43,24 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
 
+		// Moves current toward target as a critically damped spring of rate 2 / smoothTime, solved exactly
+		// over the frame: the gap g and its speed v follow g(t) = (g + (v + rate g) t) e^(-rate t). The
+		// velocity is carried between calls; a step that would cross the target stops on it.
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float x = omega * deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			float change = current - target;
-			float originalTo = target;
-			float maxChange = maxSpeed * smoothTime;
-			change = Clamp(change, -maxChange, maxChange);
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if (originalTo - current > 0f == output > originalTo)
+			float dt = Time.deltaTime;
+			float rate = 2f / Max(smoothTime, 0.0001f);
+			float gap = current - target;
+			float pull = currentVelocity + rate * gap;
+			float decay = (float)Math.Exp(-rate * dt);
+			float nextGap = (gap + pull * dt) * decay;
+			currentVelocity = (currentVelocity - rate * pull * dt) * decay;
+			if (gap * nextGap < 0f)
 			{
-				output = originalTo;
-				currentVelocity = deltaTime > 0f ? (output - originalTo) / deltaTime : 0f;
+				currentVelocity = 0f;
+				return target;
 			}
-			return output;
+			return target + nextGap;
 		}
 	}
 

@@ -19,12 +19,13 @@ public class LTDescr
 	public float passed;
 	public LeanTweenType ease = LeanTweenType.linear;
 
-	// Eased progress for t in 0..1; spring overshoots and settles at 1.
+	// Eased progress for t in 0..1. Spring: 1 less a cosine wave of one and a quarter periods whose
+	// size shrinks as (1 - t)^3, so it rises past 1 (about 1.25 near t = 0.3), dips just under it and ends at 1.
 	public float Ease(float t)
 	{
 		if (ease == LeanTweenType.spring)
 		{
-			return (Mathf.Sin(t * Mathf.PI * (0.2f + 2.5f * t * t * t)) * Mathf.Pow(1f - t, 2.2f) + t) * (1f + 1.2f * (1f - t));
+			return 1f - Mathf.Cos(t * 2.5f * Mathf.PI) * Mathf.Pow(1f - t, 3f);
 		}
 		return t;
 	}
