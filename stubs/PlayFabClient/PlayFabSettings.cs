@@ -1,4 +1,4 @@
-// Stand-in for the PlayFab SDK's settings (here beside PlayFabError, which its error handler takes).
+// Stand-in for the PlayFab SDK's settings (compiled into the game's assembly, beside PlayFabError, which its error handler takes).
 using System;
 
 namespace PlayFab

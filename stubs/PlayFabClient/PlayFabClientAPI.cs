@@ -1,4 +1,4 @@
-// Stand-in for the PlayFab SDK's PlayFabClientAPI (game server, not rebuilt; here beside PlayFabError, which its callbacks take): accounts, currencies and purchases kept in memory.
+// Stand-in for the PlayFab SDK's PlayFabClientAPI (game server, not rebuilt; compiled into the game's assembly, beside PlayFabError, which its callbacks take): accounts, currencies and purchases kept in memory.
 using System;
 using System.Collections.Generic;
 using PlayFab.ClientModels;
