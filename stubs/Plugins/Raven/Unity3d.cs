@@ -1,4 +1,4 @@
-// Stand-in for the Raven asset-pack SDK's Unity facade (its storage server can't be had): downloads the pack over HTTP (or from a local folder), writes the tar and unpacks it under the data path.
+// Stand-in for the Raven asset-pack SDK's Unity facade (its storage server can't be had): fetches the pack from a folder or a server on this machine, writes the tar and unpacks it under the data path.
 using System;
 using System.Collections.Concurrent;
 using System.Formats.Tar;
@@ -11,7 +11,8 @@ namespace Raven
 {
 	public class Unity3d
 	{
-		// Points the storage root (scheme and host of the pack URL) at a local folder or a server such as http://127.0.0.1:8080.
+		// Points the storage root (scheme and host of the pack URL) at a local folder or a server such as http://127.0.0.1:8080;
+		// unset, it is the folder RavenStorage in the user's local application data.
 		public const string STORAGE_ROOT_VARIABLE = "RAVEN_STORAGE_ROOT";
 		// File inside the unpacked pack holding its version.
 		public const string VERSION_FILE_NAME = "version.txt";
@@ -124,13 +125,13 @@ namespace Raven
 			}
 		}
 
-		// The URL with its scheme and host replaced by the storage root setting, when set.
+		// The URL with its scheme and host replaced by the storage root.
 		private static string ResolveUrl(string url)
 		{
 			string root = Environment.GetEnvironmentVariable(STORAGE_ROOT_VARIABLE);
 			if (string.IsNullOrEmpty(root))
 			{
-				return url;
+				root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RavenStorage");
 			}
 			string path = new Uri(url).AbsolutePath;
 			if (root.StartsWith("http://") || root.StartsWith("https://"))
