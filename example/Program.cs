@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -73,6 +74,7 @@ public static class Program
 	/// <summary>
 	/// A gesture is injected as a touch; anything else is a message sent to the first object that
 	/// carries the named component, as a button press, a collision or an animation event would be.
+	/// Only the component's public methods and the engine's own messages (On...) may be named.
 	/// </summary>
 	public static void Apply(string step)
 	{
@@ -110,6 +112,11 @@ public static class Program
 		if (target == null)
 		{
 			Console.WriteLine("STEP no object carries " + typeName);
+			return;
+		}
+		if (!method.StartsWith("On") && !type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Any(m => m.Name == method))
+		{
+			Console.WriteLine("STEP refused: " + typeName + "." + method + " is not a public method or an engine message");
 			return;
 		}
 

@@ -44,7 +44,7 @@ public static class IAP
 		get { return new List<GooglePurchase>(m_owned); }
 	}
 
-	// Test hook: the next purchase is paid and signed with signature (a made-up one when null). Nothing else makes the store pay.
+	// Test hook: the next purchase attempt, whatever its outcome, is paid and signed with signature (a made-up one when null). Nothing else makes the store pay.
 	public static void PayNextPurchaseForTest(string signature = null)
 	{
 		m_payNextSignature = signature ?? "";
@@ -98,6 +98,8 @@ public static class IAP
 
 	private static void Purchase(string productId, bool consumable, Action<bool, string> completionHandler)
 	{
+		string paid = m_payNextSignature;
+		m_payNextSignature = null;
 		string error = null;
 		if (m_key == null)
 		{
@@ -107,7 +109,7 @@ public static class IAP
 		{
 			error = "unknown product " + productId;
 		}
-		else if (m_payNextSignature == null)
+		else if (paid == null)
 		{
 			error = "the store declined: payment not completed";
 		}
@@ -119,8 +121,7 @@ public static class IAP
 		}
 		string orderId = "local." + (++m_orderCount);
 		lastPurchaseData = "{\"orderId\":\"" + orderId + "\",\"productId\":\"" + productId + "\",\"purchaseTime\":" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ",\"purchaseState\":0}";
-		lastPurchaseSignature = m_payNextSignature != "" ? m_payNextSignature : "local-signature-" + orderId;
-		m_payNextSignature = null;
+		lastPurchaseSignature = paid != "" ? paid : "local-signature-" + orderId;
 		if (!consumable)
 		{
 			GooglePurchase purchase = new GooglePurchase();
