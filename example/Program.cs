@@ -7,7 +7,8 @@ using UnityEngine;
 
 /// <summary>
 /// The host's part of the game: registers the scene builders, loads the first scene, runs the loop
-/// for a given time with the steps of the command line, then prints what a player would see.
+/// for a given time with the steps of the command line, prints what a player would see, then quits as
+/// the engine does.
 /// Usage: [SCENE] [SECONDS] [T:left|right|up|down|tap | T:Type.Method[=ARG] ...]
 /// </summary>
 public static class Program
@@ -68,6 +69,7 @@ public static class Program
 		}
 
 		Console.WriteLine(State());
+		EngineHost.Quit();
 		return 0;
 	}
 

@@ -170,6 +170,19 @@ namespace UnityEngine
 			}
 		}
 
+		// The application quits: OnApplicationQuit to every live behaviour, then PlayerPrefs are written.
+		public static void Quit()
+		{
+			foreach (MonoBehaviour b in s_behaviours.ToArray())
+			{
+				if (IsLive(b))
+				{
+					CallMethod(b, "OnApplicationQuit", null, false);
+				}
+			}
+			PlayerPrefs.Save();
+		}
+
 		public static void Run(float seconds)
 		{
 			double end = Time.s_realtime + seconds - frameTime * 0.5;
