@@ -38,9 +38,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool ignoreListenerPause;
 		public bool bypassListenerEffects;
 
 		float m_time;
@@ -95,7 +93,7 @@ namespace UnityEngine
 		// One frame of the DSP clock.
 		internal void Advance(float dt)
 		{
-			if (AudioListener.pause && !ignoreListenerPause)
+			if (AudioListener.pause)
 			{
 				return;
 			}
@@ -114,7 +112,7 @@ namespace UnityEngine
 				dt = (float)(now - m_startDsp);
 				m_startDsp = -1;
 			}
-			m_time += dt * pitch;
+			m_time += dt;
 			float length = clip != null ? clip.length : 0f;
 			if (m_time >= length)
 			{

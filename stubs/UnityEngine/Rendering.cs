@@ -117,9 +117,7 @@ namespace UnityEngine
 		Dictionary<string, string> m_tags = new Dictionary<string, string>();
 
 		public Shader shader;
-		public int renderQueue = -1;
 		public Vector2 mainTextureOffset;
-		public Vector2 mainTextureScale = new Vector2(1f, 1f);
 
 		public Material(Shader shader)
 		{
@@ -136,9 +134,7 @@ namespace UnityEngine
 		void CopyFrom(Material source)
 		{
 			shader = source.shader;
-			renderQueue = source.renderQueue;
 			mainTextureOffset = source.mainTextureOffset;
-			mainTextureScale = source.mainTextureScale;
 			m_vectors = new Dictionary<string, Vector4>(source.m_vectors);
 			m_floats = new Dictionary<string, float>(source.m_floats);
 			m_tags = new Dictionary<string, string>(source.m_tags);
@@ -191,20 +187,6 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-		}
-
-		// Reads the size from a PNG header; other data gives Unity's 8x8 placeholder.
-		public bool LoadImage(byte[] data)
-		{
-			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
-			{
-				width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-				height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-				return true;
-			}
-			width = 8;
-			height = 8;
-			return false;
 		}
 	}
 

@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine's Social API and its default local platform, which keeps what is reported in memory (not the real engine).
+// Stand-in for the Unity engine's Social API: hands reports to the active platform, which the game sets (not the real engine).
 using System;
-using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -27,36 +26,6 @@ namespace UnityEngine.SocialPlatforms
 			callback(true);
 		}
 	}
-
-	public class Local : ISocialPlatform
-	{
-		LocalUser m_user = new LocalUser();
-
-		public Dictionary<string, double> achievements = new Dictionary<string, double>();
-		public Dictionary<string, long> scores = new Dictionary<string, long>();
-
-		public ILocalUser localUser { get { return m_user; } }
-
-		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
-		{
-			bool ok = m_user.authenticated;
-			if (ok)
-			{
-				achievements[achievementID] = progress;
-			}
-			callback(ok);
-		}
-
-		public void ReportScore(long score, string board, Action<bool> callback)
-		{
-			bool ok = m_user.authenticated;
-			if (ok)
-			{
-				scores[board] = score;
-			}
-			callback(ok);
-		}
-	}
 }
 
 namespace UnityEngine
@@ -67,14 +36,7 @@ namespace UnityEngine
 
 		public static ISocialPlatform Active
 		{
-			get
-			{
-				if (s_active == null)
-				{
-					s_active = new Local();
-				}
-				return s_active;
-			}
+			get { return s_active; }
 			set { s_active = value; }
 		}
 

@@ -1,7 +1,6 @@
 // Stand-in for the Facebook SDK's FB class (sign-in service, not rebuilt): keeps the logged-in user, friends and score in memory and answers the game's graph queries from them.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Facebook;
 using Facebook.MiniJSON;
 using UnityEngine;
@@ -12,14 +11,6 @@ public static class FB
 	private const string TEST_USER_ID = "100000000000001";
 	private const string TEST_USER_FIRST_NAME = "Test";
 	private const string TEST_USER_NAME = "Test User";
-
-	// A 1x1 transparent PNG, the picture of every user.
-	private static readonly byte[] m_placeholderPng = {
-		0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0x00, 0x00, 0x0D, 0x49, 0x48, 0x44, 0x52,
-		0x00, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00, 0x01, 0x08, 0x06, 0x00, 0x00, 0x00, 0x1F, 0x15, 0xC4,
-		0x89, 0x00, 0x00, 0x00, 0x0B, 0x49, 0x44, 0x41, 0x54, 0x78, 0x9C, 0x63, 0x60, 0x00, 0x02, 0x00,
-		0x00, 0x05, 0x00, 0x01, 0x7A, 0x5E, 0xAB, 0x3F, 0x00, 0x00, 0x00, 0x00, 0x49, 0x45, 0x4E, 0x44,
-		0xAE, 0x42, 0x60, 0x82 };
 
 	private static List<Dictionary<string, object>> m_friends = new List<Dictionary<string, object>>();
 	private static long? m_score;
@@ -145,10 +136,11 @@ public static class FB
 		string id = parts[0] == "me" ? UserId : parts[0];
 		string edge = parts.Length > 1 ? parts[1] : "";
 
+		// No pictures are kept: the address names no file, so the game shows the placeholder texture.
 		if (edge == "picture" && method == HttpMethod.GET)
 		{
 			return new Dictionary<string, object>() {
-				{ "data", new Dictionary<string, object>() { { "url", PlaceholderPictureUrl() }, { "is_silhouette", true } } } };
+				{ "data", new Dictionary<string, object>() { { "url", "file:///facebook/" + id + "/picture.png" }, { "is_silhouette", true } } } };
 		}
 		if (id != UserId)
 		{
@@ -195,22 +187,5 @@ public static class FB
 			return new Dictionary<string, object>() { { "data", data } };
 		}
 		throw new InvalidOperationException("unsupported query: " + method + " " + query);
-	}
-
-	private static string PlaceholderPictureUrl()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "fb_placeholder.png");
-		if (!File.Exists(path))
-		{
-			try
-			{
-				File.WriteAllBytes(path, m_placeholderPng);
-			}
-			catch (IOException)
-			{
-				// written by another caller at the same moment
-			}
-		}
-		return new Uri(path).AbsoluteUri;
 	}
 }

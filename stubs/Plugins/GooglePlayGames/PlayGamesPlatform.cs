@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plugin's social platform (game service, not rebuilt): signs in a local player and keeps every reported score and achievement in memory and logs each achievement report.
+// Stand-in for the Google Play Games plugin's social platform (game service, not rebuilt): signs in a local player, keeps every reported achievement in memory and logs each report; score reports are answered, not kept.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,10 +10,9 @@ namespace GooglePlayGames
 	{
 		private static PlayGamesPlatform m_instance;
 
-		// achievement id -> progress 0..100, achievement id -> steps, leaderboard id -> best score
+		// achievement id -> progress 0..100, achievement id -> steps
 		public static Dictionary<string, double> achievementProgress = new Dictionary<string, double>();
 		public static Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
-		public static Dictionary<string, long> leaderboardScores = new Dictionary<string, long>();
 
 		private LocalUser m_localUser = new LocalUser();
 
@@ -66,18 +65,10 @@ namespace GooglePlayGames
 			callback(ok);
 		}
 
+		// Scores are not kept; the report succeeds once the player is signed in.
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{
-			bool ok = m_localUser.authenticated;
-			if (ok)
-			{
-				long previous;
-				if (!leaderboardScores.TryGetValue(board, out previous) || score > previous)
-				{
-					leaderboardScores[board] = score;
-				}
-			}
-			callback(ok);
+			callback(m_localUser.authenticated);
 		}
 	}
 }
