@@ -9,7 +9,14 @@ using UnityEngine;
 public class Pool
 {
 	Dictionary<Poolable, Stack<Poolable>> m_free = new Dictionary<Poolable, Stack<Poolable>>();
-	Dictionary<GameObject, (Poolable clone, Poolable prefab)> m_made = new Dictionary<GameObject, (Poolable clone, Poolable prefab)>();
+	Dictionary<GameObject, Made> m_made = new Dictionary<GameObject, Made>();
+
+	// A clone this pool made and the prefab it was made from.
+	class Made
+	{
+		public Poolable clone;
+		public Poolable prefab;
+	}
 
 	public Poolable Instantiate(Poolable prefab)
 	{
@@ -31,7 +38,10 @@ public class Pool
 
 		Poolable clone = (Poolable)Object.Instantiate(prefab);
 		clone.pool = this;
-		m_made[clone.gameObject] = (clone, prefab);
+		Made made = new Made();
+		made.clone = clone;
+		made.prefab = prefab;
+		m_made[clone.gameObject] = made;
 		return clone;
 	}
 
@@ -40,7 +50,7 @@ public class Pool
 	/// </summary>
 	public void Destroy(GameObject go)
 	{
-		(Poolable clone, Poolable prefab) made;
+		Made made;
 		if (!m_made.TryGetValue(go, out made))
 		{
 			Object.Destroy(go);

@@ -19,6 +19,7 @@ public class StatsManager : MonoSingleton<StatsManager>
 
 	float m_doublerEndTime = -1f;
 	bool m_gameOver;
+	int m_multiplier = 1;
 
 	public int totalCoins { get; private set; }
 	public int totalDiamonds { get; private set; }
@@ -27,7 +28,7 @@ public class StatsManager : MonoSingleton<StatsManager>
 	public int coins { get; private set; }
 	public int diamonds { get; private set; }
 	public int roadieBoxes { get; private set; }
-	public int multiplier { get; private set; } = 1;
+	public int multiplier { get { return m_multiplier; } private set { m_multiplier = value; } }
 	public int beatSwipeSuccesses { get; private set; }
 	public int beatSwipeFails { get; private set; }
 	public int beatSwipeStreak { get; private set; }
