@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// The host's part of the game: registers the scene builders, loads the first scene, runs the loop
-/// for a given time with the steps of the command line, then prints what a player would see.
+/// for a given time with the steps of the command line, prints what a player would see, then quits as
+/// the engine does.
 /// Usage: [SCENE] [SECONDS] [T:left|right|up|down|tap | T:Type.Method[=ARG] ...]
 /// </summary>
 public static class Program
@@ -67,12 +69,14 @@ public static class Program
 		}
 
 		Console.WriteLine(State());
+		EngineHost.Quit();
 		return 0;
 	}
 
 	/// <summary>
 	/// A gesture is injected as a touch; anything else is a message sent to the first object that
 	/// carries the named component, as a button press, a collision or an animation event would be.
+	/// Only the component's public methods and the engine's own messages (On...) may be named.
 	/// </summary>
 	public static void Apply(string step)
 	{
@@ -110,6 +114,11 @@ public static class Program
 		if (target == null)
 		{
 			Console.WriteLine("STEP no object carries " + typeName);
+			return;
+		}
+		if (!method.StartsWith("On") && !type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Any(m => m.Name == method))
+		{
+			Console.WriteLine("STEP refused: " + typeName + "." + method + " is not a public method or an engine message");
 			return;
 		}
 
