@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using Facebook.MiniJSON;
 using GooglePlayGames;
 using PlayFab.ClientModels;
@@ -45,8 +44,9 @@ public class SocialTests
 		Assert.Equal(new[] { "1. Ann L. 12,345", "2. Me 5,000", "3. Bob 800" }, LeaderboardRows());
 		FacebookUserData ann = FacebookController.Instance.FacebookFriendsList[0];
 		Assert.Equal(3, ann.Level);
-		// Pictures are read by WWW on a background task.
-		Assert.True(SpinWait.SpinUntil(() => { EngineHost.Step(); return ann.Picture != null; }, 5000));
+		// Pictures come through a WWW coroutine.
+		EngineHost.Step();
+		Assert.NotNull(ann.Picture);
 		// Facebook had no score, so the local best and level went back up, packed.
 		Assert.Equal((2 << 25) | 5000, PostedScore());
 
@@ -189,7 +189,8 @@ public class SocialTests
 		LeaderboardEntry[] rows = UnityEngine.Object.FindObjectsOfType<LeaderboardEntry>();
 
 		Assert.Equal(3, rows.Length);
-		Assert.True(SpinWait.SpinUntil(() => { EngineHost.Step(); return rows.All(r => r.UserData.Picture != null); }, 5000));
+		EngineHost.Step();
+		Assert.All(rows, r => Assert.NotNull(r.UserData.Picture));
 		Assert.All(rows, r => Assert.Same(r.UserData.Picture, r.PhotoTexture.mainTexture));
 	}
 }
