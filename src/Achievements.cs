@@ -101,15 +101,14 @@ public class Achievements : MonoBehaviour
 				numTimesSoFar = numTimesTotal;
 			
 			AddToLog("Updating achievement '" + achievementName + "' to " + numTimesSoFar + " out of " + numTimesTotal);
-			// The local count is saved before authentication, so it moves forward even if the
-			// report is never sent.
-			PlayerPrefs.SetInt("Achievement_" + achievementName, numTimesSoFar);
-			// Update google play games
+			// Update google play games; the local count is saved once the platform has the report.
 			Authenticate( () =>
 			             {
 				GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(achievementName, amountToAdd, (result) =>
 				{
 					AddToLog("PlayGamesPlatform.Instance.IncrementAchievement called (amountToAdd = " + amountToAdd + "), result success = " + result);
+					if (result)
+						PlayerPrefs.SetInt("Achievement_" + achievementName, numTimesSoFar);
 				});
 			});
 		}

@@ -209,10 +209,11 @@ public class ChunkDatabase
             curInterval++;
             if(curInterval >= numRegularChunksBetweenVIP)
             {
-                curInterval = 0;
-                // After an insert, seqIndex++ steps onto the chunk that was shifted right, and the
-                // loop runs until the end of the grown list.
-                chunkSequence.Insert(seqIndex, chunksToInsert[vipIndex++]);
+                curInterval = 1;
+                // After an insert, the index steps over the inserted chunk and the one shifted
+                // right, which counts as the first of the next interval; the loop runs until the
+                // end of the grown list.
+                chunkSequence.Insert(seqIndex++, chunksToInsert[vipIndex++]);
 
                 // Once every VIP song has been used, the list wraps so songs repeat in the same
                 // shuffled order.

@@ -50,6 +50,8 @@ public class FacebookController : MonoBehaviour
 
 	void Start()
 	{
+		if (Instance != this)
+			return;
 		PlayFabController.LoginAnonymously();
 		// Send beginning-game telemetry
 		MonoSingleton<Game>.inst.SendAllSessionBeginTelemetry();
@@ -480,8 +482,8 @@ public class FacebookController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns a small number from 1 to 5 when the response shape does not match; callers decode
-	/// those as real scores. A missing key or a wrong type throws rather than reaching those
+	/// Returns 0 when no score has been posted yet, and 1, 2, 4 or 5 when the response shape does
+	/// not match; callers decode those as real scores. A missing key or a wrong type throws rather than reaching those
 	/// checks.
 	/// </summary>
 	public int ParseScore (object root)
@@ -502,7 +504,7 @@ public class FacebookController : MonoBehaviour
 		if (data.Count == 0)
 		{
 			AddToLog("Error parsing score: data.Count == 0");
-			return 3;
+			return 0;
 		}
 		var entry = (Dictionary<string, object>)data[0];
 		if (entry == null)
@@ -520,7 +522,8 @@ public class FacebookController : MonoBehaviour
 		else
 		{
 			AddToLog("...ParseScore() successful! entry = "+entry.ToString()+", score = "+score);
-			return Int32.Parse(score.ToString());
+			// The level sits in the top bits, so from level 64 up the score is above Int32.MaxValue.
+			return (int)UInt32.Parse(score.ToString());
 		}
 	}
 

@@ -115,7 +115,8 @@ public class PanelController : MonoBehaviour
 			}
 		}
 		
-		Instance = null;
+		if (Instance == this)
+			Instance = null;
 	}
 
 	/// <summary>
@@ -146,7 +147,8 @@ public class PanelController : MonoBehaviour
 			Localization.language = newLanguage;
 		} else {			
 			PlayerPrefs.SetString("AppLanguage", "English");
-			ShowModalDialog(LanguagePopup);
+			if (showSettingsIfNecessary)
+				ShowModalDialog(LanguagePopup);
 		}
 	}
 	

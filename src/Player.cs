@@ -499,9 +499,9 @@ public class Player : MonoSingleton<Player>
 			{
 				var controllers = m_runAnimatorOverrideControllers;
 				int index = VelteNorRandom.Range(0, controllers.Length);
-				// Loops until the pick differs from the last one, so with exactly one run clip
-				// this never ends.
-				while (index == m_lastRunAnimation)
+				// Draws again until the pick differs from the last one; a single run clip is
+				// picked every time.
+				while (index == m_lastRunAnimation && controllers.Length > 1)
 				{
 					index = VelteNorRandom.Range(0, controllers.Length);
 				}
@@ -719,10 +719,9 @@ public class Player : MonoSingleton<Player>
 			}
 
 			m_audioEffectSwipe.Play();
-		}
 
-		// Unlike MoveLeft, the direction is reported even when the move fails.
-		BeatSwipe.SetCurrentDirection(BeatSwipe.Direction.Right);
+			BeatSwipe.SetCurrentDirection(BeatSwipe.Direction.Right);
+		}
 	}
 
 	private void UpdateJumping()

@@ -1074,8 +1074,8 @@ public static class SaveGame
 
   public static void Reset()
     {
-        SetLevel(1);
-        SetHighScoreIfGreater(0);
+        PlayerPrefs.SetInt(kLevelPrefix, 1);
+        PlayerPrefs.SetInt(kHighScorePrefix, 0);
         // SetGoalStars accepts 0, so every level from 0 to 100 has its stars cleared to zero.
         for (int i=0; i<=100; ++i)
         {

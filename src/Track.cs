@@ -351,11 +351,11 @@ public class Track : MonoSingleton<Track>
 		float distance = m_distance;
 
 		double dspTime = MonoSingleton<Game>.inst.GameplayDspTime;
-		// The DSP clock ticks in audio-buffer steps, so two frames can read the same value; adding
-		// the frame time keeps motion from stalling on those frames.
-		if (dspTime == m_lastDspTime)
+		// The DSP clock ticks in audio-buffer steps, so several frames can read the same value;
+		// adding the frame time to the last time used keeps motion from stalling or stepping back.
+		if (dspTime <= m_lastDspTime)
 		{
-			dspTime += Time.deltaTime;
+			dspTime = m_lastDspTime + Time.deltaTime;
 		}
 
 		if (dspTime >= m_chunk.chunkStartTime && m_chunk.entered == false)
@@ -587,10 +587,9 @@ public class Track : MonoSingleton<Track>
 		int introBarCount = 2;
 		int outroBarCount = 2;
 
-		// Draws again until the index differs from last time; this never ends if the list has only
-		// one item.
+		// Draws again until the index differs from last time; a single item is used every time.
 		int outroSequencerIndex = VelteNorRandom.Range(0, introOutroSequencers.Count);
-		while (outroSequencerIndex == m_introOutroSequencerIndex)
+		while (outroSequencerIndex == m_introOutroSequencerIndex && introOutroSequencers.Count > 1)
 		{
 			outroSequencerIndex = VelteNorRandom.Range(0, introOutroSequencers.Count);
 		}
@@ -606,7 +605,7 @@ public class Track : MonoSingleton<Track>
 		Utils.Assert(Mathf.Abs((float)(m_nextChunksStartDSPTime - t2)) < 0.0001f);
 
 		int crossfadeSequencerIndex = VelteNorRandom.Range(0, crossfadeSequencers.Count);
-		while (crossfadeSequencerIndex == m_crossfadeSequencerIndex)
+		while (crossfadeSequencerIndex == m_crossfadeSequencerIndex && crossfadeSequencers.Count > 1)
 		{
 			crossfadeSequencerIndex = VelteNorRandom.Range(0, crossfadeSequencers.Count);
 		}
@@ -692,7 +691,7 @@ public class Track : MonoSingleton<Track>
 		int outroBarCount = 2;
 
 		int outroSequencerIndex = VelteNorRandom.Range(0, introOutroSequencers.Count);
-		while (outroSequencerIndex == m_introOutroSequencerIndex)
+		while (outroSequencerIndex == m_introOutroSequencerIndex && introOutroSequencers.Count > 1)
 		{
 			outroSequencerIndex = VelteNorRandom.Range(0, introOutroSequencers.Count);
 		}
@@ -706,7 +705,7 @@ public class Track : MonoSingleton<Track>
 		Utils.Assert(Mathf.Abs((float)(m_nextChunksStartDSPTime - t2)) < 0.0001f);
 
 		int crossfadeSequencerIndex = VelteNorRandom.Range(0, crossfadeSequencers.Count);
-		while (crossfadeSequencerIndex == m_crossfadeSequencerIndex)
+		while (crossfadeSequencerIndex == m_crossfadeSequencerIndex && crossfadeSequencers.Count > 1)
 		{
 			crossfadeSequencerIndex = VelteNorRandom.Range(0, crossfadeSequencers.Count);
 		}
@@ -846,11 +845,9 @@ public class Track : MonoSingleton<Track>
 			return;
 		}
 
-		// Slot 0 is a fixed ring slot, not always the current kit, so this may show the next song
-		// during a transition.
-		if( m_kits != null && m_kits[0].chunk != null )
+		if( currentChunk != null )
 		{
-			TrackChunkAudio currentChunkAudio = m_kits[0].chunk.chunkAudio;
+			TrackChunkAudio currentChunkAudio = currentChunk.chunkAudio;
 			chyronScript.PopulateChyronNow( new ChyronController.ChyronInfo(
 				currentChunkAudio.artist,
 				currentChunkAudio.title,

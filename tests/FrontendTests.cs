@@ -46,6 +46,11 @@ public class FrontendTests
 		Assert.True(MapCamera.Instance.enabled);
 		Assert.Equal(PreviewSceneHandler.Views.None, PreviewSceneHandler.Instance.view);
 		Assert.Contains(AdZone.ShopClosedZone, Fuse.instance.shownAds);
+
+		// A second controller removes itself and leaves the first one in charge.
+		new GameObject("Second").AddComponent<PanelController>();
+		EngineHost.Step();
+		Assert.Same(panels, PanelController.Instance);
 	}
 
 	[Theory]

@@ -210,12 +210,14 @@ public class MiscTests
 
 		SaveGame.Reset();
 		Assert.Equal(0, SaveGame.GetTotalGoalStars());
-		Assert.Equal(900, SaveGame.GetHighScore());
+		Assert.Equal(1, SaveGame.GetLevel());
+		Assert.Equal(0, SaveGame.GetHighScore());
 	}
 
 	[Theory]
 	[InlineData(1920, 1080, 440.58144f, 5f, 1115, 627)]
 	[InlineData(720, 1280, 200f, 7.343f, 460, 819)]
+	[InlineData(1920, 1080, 96f, 22.95f, 1920, 1080)]
 	public void ScreenResolutionFollowsTheDocumentedExamples(int width, int height, float dpi, float inches, int reducedWidth, int reducedHeight)
 	{
 		TestHost.Fresh();
@@ -230,7 +232,8 @@ public class MiscTests
 		Assert.Equal(height, native.y, 1);
 		Assert.Equal(dpi, ScreenResolution.GetDpiFromResolution(new Vector2(width, height), ScreenResolution.GetPhysicalScreenSize()), 2);
 
-		// Capped at 256 dpi from 300 dpi up, else 128, and truncated to whole pixels.
+		// Capped at 256 dpi from 300 dpi up, else 128, and truncated to whole pixels; a screen
+		// already below its cap keeps its resolution.
 		ScreenResolution.AutoReduceResolutionLikePanDid();
 		Assert.Equal(reducedWidth + "x" + reducedHeight, ScreenResolution.GetResolutionString());
 	}

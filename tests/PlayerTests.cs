@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -220,6 +221,33 @@ public class PlayerTests
 	}
 
 	// The documented example: jump height 1 and apex 3 start the parabola at 2.
+	// Each time the run loops run out, the runner swaps between its run controller and a dance
+	// override; with one run clip, that one is picked every time.
+	[Fact]
+	public void RunEndsSwapBetweenTheRunAndTheOnlyDance()
+	{
+		Player player = Run();
+		FieldInfo overrides = typeof(Player).GetField("m_runAnimatorOverrideControllers", BindingFlags.NonPublic | BindingFlags.Instance);
+		overrides.SetValue(player, new AnimatorOverrideController[] { ((AnimatorOverrideController[])overrides.GetValue(player))[0] });
+		int runLoops = player.runLoopCount;
+		player.runLoopCount = 1;
+		player.danceLoopCount = 1;
+		Animator animator = player.GetComponentInChildren<Animator>();
+		RuntimeAnimatorController run = animator.runtimeAnimatorController;
+
+		List<bool> dancing = new List<bool>();
+		Assert.True(Task.Run(() =>
+		{
+			for (int i = 0; i < runLoops + 2; i++)
+			{
+				player.SendMessage("RunEnd");
+				EngineHost.Step();
+				dancing.Add(animator.runtimeAnimatorController != run);
+			}
+		}).Wait(5000), "hung");
+		Assert.Equal(new[] { true, false, true }, dancing.GetRange(runLoops - 1, 3));
+	}
+
 	[Fact]
 	public void JumpHeightFollowsTheDocumentedParabola()
 	{

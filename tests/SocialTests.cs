@@ -71,11 +71,15 @@ public class SocialTests
 		Assert.Equal((1 << 25) | 0x01FFFFFF, PostedScore());
 		FacebookController.Instance.PostScore(1000, 3);
 		Assert.Equal((3 << 25) | 0x01FFFFFF, PostedScore());
+		// From level 64 the packed score is above Int32.MaxValue, and it is still read back.
+		FacebookController.Instance.PostScore(1000, 64);
+		Assert.Equal(unchecked((int)((64u << 25) | 0x01FFFFFF)), PostedScore());
 	}
 
+	// An empty list is no score yet, which reads as 0.
 	[Theory]
 	[InlineData("{\"data\":null}", 2)]
-	[InlineData("{\"data\":[]}", 3)]
+	[InlineData("{\"data\":[]}", 0)]
 	[InlineData("{\"data\":[null]}", 4)]
 	[InlineData("{\"data\":[{\"score\":null}]}", 5)]
 	public void ParseScoreAnswersAnErrorCodeForEachMissingPart(string answer, int parsed)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -83,6 +84,19 @@ public class TrackTests
 		Assert.True(track.distance > distance + 10f);
 	}
 
+	// With one outro and one crossfade sequencer, every chunk is scheduled with those.
+	[Fact]
+	public void ASingleSequencerServesEveryTransition()
+	{
+		TestHost.Fresh();
+		EngineHost.LoadScene(Scenes.RunScene);
+		Track track = Track.inst;
+		track.introOutroSequencers.RemoveAt(1);
+		track.crossfadeSequencers.RemoveAt(1);
+
+		Assert.True(Task.Run(() => StepUntil(() => SaveGame.GetChunksThisRun() == 2, 90f)).Wait(10000), "hung");
+	}
+
 	[Fact]
 	public void CreateSequenceReadsTheChunkListAndSplitsByPosition()
 	{
@@ -129,6 +143,11 @@ public class TrackTests
 		Assert.Equal(new[] { "Hit A", "Hit B" }, vip.Take(2).OrderBy(s => s));
 		Assert.Equal(vip[0], vip[2]);
 		Assert.Equal("VIP/Star - " + vip[0] + " - Hard - ZL", sequence[3].Filename);
+
+		// An interval of 1 puts one VIP song before each regular Hard chunk.
+		sequence = Chunks(TrackChunkDifficulty.Easy, TrackChunkDifficulty.Hard, TrackChunkDifficulty.Hard);
+		Assert.True(Task.Run(() => Database().InsertVIPChunksIntoSequence(sequence, "VIP", "Star", new[] { "Hit A" }, ChunkScenery.ZL, 1)).Wait(5000));
+		Assert.Equal(new[] { "Star", "Star", "Band", "Star", "Band" }, sequence.Select(c => c.Artist));
 	}
 
 	[Fact]
