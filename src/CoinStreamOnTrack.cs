@@ -98,8 +98,10 @@ public class CoinStreamOnTrack : OnTrack
 				m_nodeInsts[i].transform.localPosition = nodes[i].position + Vector3.up * nodeYOffset;
 			}
 
-			// Only the first node collides at first; the last is enabled when the stream starts.
+			// Only the first node collides at first; the last is enabled when the stream starts. A
+			// reused node may have been switched off by a failed stream.
 			m_nodeInsts[i].rigidbody.detectCollisions = i == 0;
+			m_nodeInsts[i].enabled = true;
 		}
 
 		// Create line

@@ -51,7 +51,9 @@ public class FacebookController : MonoBehaviour
 	void Start()
 	{
 		if (Instance != this)
+		{
 			return;
+		}
 		PlayFabController.LoginAnonymously();
 		// Send beginning-game telemetry
 		MonoSingleton<Game>.inst.SendAllSessionBeginTelemetry();

@@ -116,7 +116,9 @@ public class PanelController : MonoBehaviour
 		}
 		
 		if (Instance == this)
+		{
 			Instance = null;
+		}
 	}
 
 	/// <summary>
@@ -147,8 +149,9 @@ public class PanelController : MonoBehaviour
 			Localization.language = newLanguage;
 		} else {			
 			PlayerPrefs.SetString("AppLanguage", "English");
-			if (showSettingsIfNecessary)
+			if (showSettingsIfNecessary) {
 				ShowModalDialog(LanguagePopup);
+			}
 		}
 	}
 	

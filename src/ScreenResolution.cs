@@ -35,7 +35,9 @@ public class ScreenResolution : MonoBehaviour
 		// we want to cap the resolution so the amount of pixels in an inch is <= the desired DPI.
 		float desiredMaximumDpi = Screen.dpi < 300 ? 128 : 256;
 		if (Screen.dpi <= desiredMaximumDpi)
+		{
 			return;
+		}
 		// Example: a 5 inch screen at 16:9 capped to 256 dpi gives about 1116x628.
 		Vector2 desiredResolution = ScreenResolution.DpiToResolution(desiredMaximumDpi);
 		

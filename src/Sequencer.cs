@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Schedules the musical bridge between two songs on the DSP clock: intro/outro phrases a number
-/// of bars long, and a two-phase crossfade (phase 1 at the old tempo, phase 2 ramping linearly to
-/// the new one). Every Play method returns the DSP time at which its part ends.
+/// Schedules the musical bridge between two songs on the track's song clock (Game.GameplayDspTime):
+/// intro/outro phrases a number of bars long, and a two-phase crossfade (phase 1 at the old tempo,
+/// phase 2 ramping linearly to the new one). Every Play method returns the time at which its part
+/// ends.
 /// </summary>
 public class Sequencer : MonoBehaviour
 {
@@ -75,6 +76,7 @@ public class Sequencer : MonoBehaviour
 		}
 
 		source.clip = clip;
-		source.PlayScheduled(startTime);
+		// The song clock stands still while paused; the audio clock does not.
+		source.PlayScheduled(startTime + AudioSettings.dspTime - MonoSingleton<Game>.inst.GameplayDspTime);
 	}
 }

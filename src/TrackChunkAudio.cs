@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The song of a chunk: its clip, tempo, length and chyron info, played on its own AudioSource at a
-/// scheduled DSP time.
+/// scheduled time of the track's song clock (Game.GameplayDspTime).
 /// </summary>
 public class TrackChunkAudio : MonoBehaviour
 {
@@ -33,7 +33,7 @@ public class TrackChunkAudio : MonoBehaviour
 	/// </summary>
 	public float timeUntilStart
 	{
-		get { return Mathf.Max(0f, (float)(m_startDspTime - AudioSettings.dspTime)); }
+		get { return Mathf.Max(0f, (float)(m_startDspTime - MonoSingleton<Game>.inst.GameplayDspTime)); }
 	}
 
 	public void EnsureLoaded()
@@ -60,6 +60,7 @@ public class TrackChunkAudio : MonoBehaviour
 			source = gameObject.AddComponent<AudioSource>();
 		}
 		source.clip = audioClip;
-		source.PlayScheduled(dspTime);
+		// The song clock stands still while paused; the audio clock does not.
+		source.PlayScheduled(dspTime + AudioSettings.dspTime - MonoSingleton<Game>.inst.GameplayDspTime);
 	}
 }

@@ -65,6 +65,23 @@ public class OnTrackTests
 		Assert.All(nodes, node => Assert.Equal(Vector2.right * (int)state / 4f, node.renderer.material.mainTextureOffset));
 	}
 
+	// A failed stream switches its nodes off; the next stream takes them from the pool, and on the
+	// line they play their hits again.
+	[Fact]
+	public void TheStreamAfterAFailedOnePlaysItsNodeHits()
+	{
+		StatsManager stats = StartRun();
+		RunTo(72f);
+		Program.Apply("left");
+		RunTo(110f);
+		Program.Apply("right");
+		RunTo(280f);
+
+		Assert.Equal(1, stats.coinStreamsCompleted);
+		CoinStreamOnTrackPrefab[] nodes = Object.FindObjectsOfType<CoinStreamOnTrackPrefab>();
+		Assert.All(nodes.OrderByDescending(node => node.transform.position.z).Take(3), node => Assert.Null(node.HitEffectLocator));
+	}
+
 	[Theory]
 	[InlineData("up", 1, 0)]
 	[InlineData("left", 0, 1)]

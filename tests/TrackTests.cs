@@ -82,6 +82,10 @@ public class TrackTests
 		EngineHost.Run(4f);
 		Assert.True(song.isPlaying);
 		Assert.True(track.distance > distance + 10f);
+
+		// The next song, scheduled after the pause, is still due with its chunk on the song clock.
+		StepUntil(() => second.nextChunk != null && Game.inst.GameplayDspTime >= second.nextChunk.chunkStartTime - 0.1, 60f);
+		Assert.InRange(second.nextChunk.chunkAudio.timeUntilStart, 0.01f, 0.1f);
 	}
 
 	// With one outro and one crossfade sequencer, every chunk is scheduled with those.
