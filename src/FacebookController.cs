@@ -485,8 +485,8 @@ public class FacebookController : MonoBehaviour
 
 	/// <summary>
 	/// Returns 0 when no score has been posted yet, and 1, 2, 4 or 5 when the response shape does
-	/// not match; callers decode those as real scores. A missing key or a wrong type throws rather than reaching those
-	/// checks.
+	/// not match; callers decode those as real scores. A missing key or a wrong type throws rather
+	/// than reaching those checks.
 	/// </summary>
 	public int ParseScore (object root)
 	{
