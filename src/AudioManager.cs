@@ -16,6 +16,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 
 	Dictionary<string, AudioClip> m_clips = new Dictionary<string, AudioClip>();
 	List<AudioSource> m_pausedSources = new List<AudioSource>();
+	Dictionary<AudioSource, double> m_scheduledTimes = new Dictionary<AudioSource, double>();
 
 	public AudioClip FindOrRegisterClip(string clipName)
 	{
@@ -64,6 +65,16 @@ public class AudioManager : MonoSingleton<AudioManager>
 		audioObject.Play(clip, volume);
 	}
 
+	/// <summary>
+	/// Starts source at a time of the track's song clock (Game.GameplayDspTime). That clock stands
+	/// still while paused and the audio clock does not, so Unpause schedules it again.
+	/// </summary>
+	public void PlayScheduled(AudioSource source, double songTime)
+	{
+		m_scheduledTimes[source] = songTime;
+		source.PlayScheduled(songTime + AudioSettings.dspTime - MonoSingleton<Game>.inst.GameplayDspTime);
+	}
+
 	public void Pause()
 	{
 		foreach (AudioSource source in FindObjectsOfType(typeof(AudioSource)))
@@ -80,7 +91,17 @@ public class AudioManager : MonoSingleton<AudioManager>
 	{
 		foreach (AudioSource source in m_pausedSources)
 		{
-			if (source != null)
+			double songTime;
+			if (source == null)
+			{
+				continue;
+			}
+			// A source still waiting for its start keeps that start on the song clock.
+			if (m_scheduledTimes.TryGetValue(source, out songTime) && songTime > MonoSingleton<Game>.inst.GameplayDspTime)
+			{
+				PlayScheduled(source, songTime);
+			}
+			else
 			{
 				source.Play();
 			}

@@ -76,7 +76,6 @@ public class Sequencer : MonoBehaviour
 		}
 
 		source.clip = clip;
-		// The song clock stands still while paused; the audio clock does not.
-		source.PlayScheduled(startTime + AudioSettings.dspTime - MonoSingleton<Game>.inst.GameplayDspTime);
+		MonoSingleton<AudioManager>.inst.PlayScheduled(source, startTime);
 	}
 }

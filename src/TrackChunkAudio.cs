@@ -60,7 +60,6 @@ public class TrackChunkAudio : MonoBehaviour
 			source = gameObject.AddComponent<AudioSource>();
 		}
 		source.clip = audioClip;
-		// The song clock stands still while paused; the audio clock does not.
-		source.PlayScheduled(dspTime + AudioSettings.dspTime - MonoSingleton<Game>.inst.GameplayDspTime);
+		MonoSingleton<AudioManager>.inst.PlayScheduled(source, dspTime);
 	}
 }

@@ -83,8 +83,12 @@ public class TrackTests
 		Assert.True(song.isPlaying);
 		Assert.True(track.distance > distance + 10f);
 
+		// The crossfade out of this song, scheduled before the death, plays with it on the song clock.
+		StepUntil(() => second.nextChunk != null && Game.inst.GameplayDspTime >= second.nextChunk.chunkStartTime - second.transitionPhase1Time - second.transitionPhase2Time + 0.5, 60f);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.clip == second.chunkAudio.echoAudioClip && s.isPlaying);
+
 		// The next song, scheduled after the pause, is still due with its chunk on the song clock.
-		StepUntil(() => second.nextChunk != null && Game.inst.GameplayDspTime >= second.nextChunk.chunkStartTime - 0.1, 60f);
+		StepUntil(() => Game.inst.GameplayDspTime >= second.nextChunk.chunkStartTime - 0.1, 60f);
 		Assert.InRange(second.nextChunk.chunkAudio.timeUntilStart, 0.01f, 0.1f);
 	}
 
