@@ -58,12 +58,12 @@ public static partial class Scenes
 		Make<DeleteWhenRunStarts>("Tap To Start");
 
 		GameObject hud = Make("HUD");
-		track.chyronControllerRight = Chyron("Chyron", hud.transform);
+		track.chyronControllerRight = Chyron("Chyron", hud.transform, true);
 		GameObject pause = Inactive(Make("PauseMenu", hud.transform));
-		track.chyronControllerPauseMenu = Chyron("Chyron", pause.transform);
+		track.chyronControllerPauseMenu = Chyron("Chyron", pause.transform, false);
 		GameOverButton gameOver = Make<GameOverButton>("GameOverButton", hud.transform);
 		gameOver.gameOverScreen = Inactive(Make("GameOverScreen", hud.transform));
-		track.chyronControllerGameOverScreen = Chyron("Chyron", gameOver.gameOverScreen.transform);
+		track.chyronControllerGameOverScreen = Chyron("Chyron", gameOver.gameOverScreen.transform, false);
 		ResumeGame resume = Make<ResumeGame>("ResumeGame", hud.transform);
 		resume.countdownLabel = Label("Countdown", resume.transform);
 		Make<InGamePopupText>("PopupText", hud.transform).label = Label("Text", hud.transform);
@@ -75,13 +75,19 @@ public static partial class Scenes
 		}
 	}
 
-	static ChyronController Chyron(string name, Transform parent)
+	// Only the HUD's chyron pops up; the pause and game-over screens show theirs with the screen.
+	static ChyronController Chyron(string name, Transform parent, bool popup)
 	{
 		ChyronController chyron = Make<ChyronController>(name, parent);
-		chyron.popupRoot = Make("Popup", chyron.transform);
-		chyron.artistLabel = Label("Artist", chyron.popupRoot.transform);
-		chyron.titleLabel = Label("Title", chyron.popupRoot.transform);
-		chyron.albumArtTexture = Make<UITexture>("AlbumArt", chyron.popupRoot.transform);
+		Transform labels = chyron.transform;
+		if (popup)
+		{
+			chyron.popupRoot = Make("Popup", chyron.transform);
+			labels = chyron.popupRoot.transform;
+		}
+		chyron.artistLabel = Label("Artist", labels);
+		chyron.titleLabel = Label("Title", labels);
+		chyron.albumArtTexture = Make<UITexture>("AlbumArt", labels);
 		return chyron;
 	}
 

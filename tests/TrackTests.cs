@@ -74,6 +74,7 @@ public class TrackTests
 		Assert.True(song.isPlaying);
 		Player.inst.Kill(false);
 		Assert.Equal(second.chunkAudio.title, track.chyronControllerGameOverScreen.titleLabel.text);
+		Assert.True(track.chyronControllerGameOverScreen.titleLabel.gameObject.activeInHierarchy);
 		float distance = track.distance;
 		EngineHost.Run(1f);
 		Assert.Equal(distance, track.distance);
