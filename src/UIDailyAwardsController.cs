@@ -13,8 +13,8 @@ public class UIDailyAwardsController : MonoBehaviour
 	public UILabel rewardLabel;
 
 	/// <summary>
-	/// True, with the day's award saved, on the first call of a new day; false when
-	/// today has already been counted.
+	/// True, with the day's award saved, on the first call of a new day; when today has already
+	/// been counted, true only while the saved award has not been collected.
 	/// </summary>
 	public bool CheckForUnlockedReward()
 	{
@@ -22,7 +22,10 @@ public class UIDailyAwardsController : MonoBehaviour
 		DateTime lastStartup = SaveGame.GetLastStartupDateTime();
 		if (today <= lastStartup)
 		{
-			return false;
+			int coins = SaveGame.GetLastDailyAwardCoins();
+			int gems = SaveGame.GetLastDailyAwardGems();
+			rewardLabel.text = coins + " / " + gems;
+			return coins > 0 || gems > 0;
 		}
 
 		int day = 0;

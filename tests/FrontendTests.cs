@@ -102,7 +102,11 @@ public class FrontendTests
 	{
 		TestHost.Fresh();
 		TestHost.Run(Scenes.FrontendScene, 0.5f);
+		// Left on the panel, the award is shown again when the front end loads again that day.
+		TestHost.Run(Scenes.FrontendScene, 0.5f);
 		UIDailyAwardsController daily = PanelController.Instance.DailyRewardsPanel.GetComponent<UIDailyAwardsController>();
+		Assert.Equal("DailyRewardsPanel", PanelController.Instance.CurrentPanel.name);
+		Assert.Equal(daily.coinsPerDay[0] + " / " + daily.gemsPerDay[0], daily.rewardLabel.text);
 		daily.Collect();
 		daily.Collect();
 
