@@ -29,7 +29,7 @@ public class BeatSwipe : OnTrackScript
 	public EffectLocator m_failEffect;
 	float m_initialArrowHeight = 0;
 	MaterialSwap[] m_materialSwaps;
-	bool m_initiaized = false;
+	bool m_initialized = false;
 	
 	void SwapMaterials(string id)
 	{
@@ -59,9 +59,9 @@ public class BeatSwipe : OnTrackScript
 	/// </summary>
 	void Awake()
 	{
-		if (!m_initiaized)
+		if (!m_initialized)
 		{
-			m_initiaized = true;
+			m_initialized = true;
 			m_state = State.Ready;
 			m_transform = transform;
 			m_boxCollider = GetComponent<BoxCollider>();
@@ -108,13 +108,13 @@ public class BeatSwipe : OnTrackScript
 		{
 			// Fails unjudged when the player passes the collider's near edge at ground height,
 			// meaning no input came in time.
-			float myZ = Player.inst.position.z;
+			float playerZ = Player.inst.position.z;
 			Vector3 curPos = m_transform.position;
 			float groundHeight = Player.inst.groundHeight;
 			bool atSameHeight = Mathf.Abs(curPos.y - groundHeight) < 1;
 			if (atSameHeight)
 			{
-				float distZ = myZ - m_boxCollider.bounds.min.z;
+				float distZ = playerZ - m_boxCollider.bounds.min.z;
 				if (distZ < 0)
 				{
 					Fail();
@@ -125,7 +125,7 @@ public class BeatSwipe : OnTrackScript
 			// Arrow rises 0.1 per unit the player is past it, and fades out as it rises: at 100
 			// units behind, offset 10 gives alpha 0.5; at 200, alpha 0.
 			Vector3 arrowPos = m_arrow.localPosition;
-			float dist = myZ - m_arrow.position.z;
+			float dist = playerZ - m_arrow.position.z;
 			float speed = 0.1f;
 			float clampDist = 20.0f;
 			float offset = Mathf.Max(dist * speed, 0);

@@ -3,7 +3,7 @@ using UnityEngine;
 [DontCombineMeshesAttribute]
 public class Platform : OnTrackScript
 {
-    const int PlayerColliderLayer = 8;
+    const int PlayerColliderLayer = (int)Layer.Player;
 
     [SerializeField]
     [HideInInspector]
@@ -49,7 +49,7 @@ public class Platform : OnTrackScript
                 continue;
             }
 
-            var playerCanpsuleCollider = MonoSingleton<Player>.inst.GetCapsuleCollider();
+            var playerCapsuleCollider = MonoSingleton<Player>.inst.GetCapsuleCollider();
             // Four probes from a point set behind the player: two forward at different heights,
             // two sideways from each flank, all tested against this platform's mesh.
             Ray[] rays = new Ray[4];
@@ -60,10 +60,10 @@ public class Platform : OnTrackScript
 
             float diffRadiusMulti = 5.0f;
             float diffRadiusPlusPlayerRadiusMulti = 6.0f;
-            rays[0] = new Ray(playerPosition + Vector3.up * upDistance * 1.0f - player.transform.forward * playerCanpsuleCollider.radius * diffRadiusMulti, player.transform.forward);
-            rays[1] = new Ray(playerPosition + Vector3.up * upDistance * 2.0f - player.transform.forward * playerCanpsuleCollider.radius * diffRadiusMulti, player.transform.forward);
-            rays[2] = new Ray(playerPosition + Vector3.up * upDistance * 2.0f - player.transform.right * playerCanpsuleCollider.radius * diffRadiusMulti, player.transform.right);
-            rays[3] = new Ray(playerPosition + Vector3.up * upDistance * 2.0f + player.transform.right * playerCanpsuleCollider.radius * diffRadiusMulti, -player.transform.right);
+            rays[0] = new Ray(playerPosition + Vector3.up * upDistance * 1.0f - player.transform.forward * playerCapsuleCollider.radius * diffRadiusMulti, player.transform.forward);
+            rays[1] = new Ray(playerPosition + Vector3.up * upDistance * 2.0f - player.transform.forward * playerCapsuleCollider.radius * diffRadiusMulti, player.transform.forward);
+            rays[2] = new Ray(playerPosition + Vector3.up * upDistance * 2.0f - player.transform.right * playerCapsuleCollider.radius * diffRadiusMulti, player.transform.right);
+            rays[3] = new Ray(playerPosition + Vector3.up * upDistance * 2.0f + player.transform.right * playerCapsuleCollider.radius * diffRadiusMulti, -player.transform.right);
 
             for (int i = 0; i < rays.Length; ++i)
             {
@@ -71,7 +71,7 @@ public class Platform : OnTrackScript
                 RaycastHit hitInfo;
                 // Ray length is six capsule radii, one more than the five-radius offset of the
                 // start points.
-                if(meshCollider.Raycast(ray, out hitInfo, playerCanpsuleCollider.radius * diffRadiusPlusPlayerRadiusMulti))
+                if(meshCollider.Raycast(ray, out hitInfo, playerCapsuleCollider.radius * diffRadiusPlusPlayerRadiusMulti))
                 {
                     physicsMaterial = PlatformPhysicsMaterial.Death;
                     if (m_physicalsMaterialMesh != null)

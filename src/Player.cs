@@ -370,7 +370,7 @@ public class Player : MonoSingleton<Player>
 		for ( int idx=0; idx<PFXTrails.Count; ++idx )
 		{
 			GameObject pfxPrefab			= PFXTrails[idx];
-			CostumeTrail costumeTrail	= pfxPrefab.GetComponent<CostumeTrail>() as CostumeTrail;
+			CostumeTrail costumeTrail	= pfxPrefab.GetComponent<CostumeTrail>();
 
 			if ( costumeTrail == null )
 			{
@@ -557,12 +557,12 @@ public class Player : MonoSingleton<Player>
 				{
 					Vector2 dir = touch.position - m_startPos;
 
-					float normalizedX = Mathf.Abs(dir.x);
-					float normalizedY = Mathf.Abs(dir.y);
+					float absX = Mathf.Abs(dir.x);
+					float absY = Mathf.Abs(dir.y);
 
 					// The swipe must pass 30 pixels on its main axis. A tie between X and Y sets
 					// nothing and the touch stays open.
-					if (normalizedX > normalizedY && normalizedX > 30f)
+					if (absX > absY && absX > 30f)
 					{
 						//Now we know we won't apply both input commands
 						if (dir.x < 0)
@@ -576,7 +576,7 @@ public class Player : MonoSingleton<Player>
 							m_beganTouch = false;
 						}
 					}
-					else if (normalizedX < normalizedY && normalizedY > 30f)
+					else if (absX < absY && absY > 30f)
 					{
 						if (dir.y < 0)
 						{
@@ -738,9 +738,9 @@ public class Player : MonoSingleton<Player>
 		{
 			if (m_grounded)
 			{
-				// Layers 8 and 16 stop colliding while the slide lasts; Move re-enables this when
-				// m_SlideTime expires.
-				Physics.IgnoreLayerCollision(8, 16, true);
+				// The player layer and layer 16 stop colliding while the slide lasts; Move re-enables
+				// this when m_SlideTime expires.
+				Physics.IgnoreLayerCollision((int)Layer.Player, 16, true);
 				SetAnimatorTrigger(AnimatorParam.Slide);
 				m_StartSliding = false;
 				m_SlideTime = 0.5f;
@@ -826,8 +826,8 @@ public class Player : MonoSingleton<Player>
 
     bool IsMovingLeft()
     {
-		Vector3 m_LanePosition = MonoSingleton<Track>.inst.GetLanePosition(m_CurrentLane);
-        float posDiffX = m_LanePosition.x - thisTrans.position.x;
+		Vector3 lanePosition = MonoSingleton<Track>.inst.GetLanePosition(m_CurrentLane);
+        float posDiffX = lanePosition.x - thisTrans.position.x;
 
         if (posDiffX >= 0.01f)
         {
@@ -839,8 +839,8 @@ public class Player : MonoSingleton<Player>
 
     bool IsMovingRight()
     {
-		Vector3 m_LanePosition = MonoSingleton<Track>.inst.GetLanePosition(m_CurrentLane);
-        float posDiffX = m_LanePosition.x - thisTrans.position.x;
+		Vector3 lanePosition = MonoSingleton<Track>.inst.GetLanePosition(m_CurrentLane);
+        float posDiffX = lanePosition.x - thisTrans.position.x;
 
         if (posDiffX <= -0.01f)
         {
@@ -1138,8 +1138,7 @@ public class Player : MonoSingleton<Player>
 	{
 		float hx = Mathf.Sqrt(jumpHeight);
         float shiftedX = (alpha * hx - hx);
-        float height = -(shiftedX * shiftedX) + jumpApexHeight;
-        return height;
+        return -(shiftedX * shiftedX) + jumpApexHeight;
 	}
 
 	private float GetJumpHeight(float alpha)
@@ -1173,11 +1172,11 @@ public class Player : MonoSingleton<Player>
 		
 		m_LanePosition = t.GetLanePosition(GetCurrentLane());
 
-		float m_LanePositionXDiff = m_LanePosition.x - thisTrans.position.x;
-		if (Mathf.Abs(m_LanePositionXDiff) >= 0.01f)
+		float posDiffX = m_LanePosition.x - thisTrans.position.x;
+		if (Mathf.Abs(posDiffX) >= 0.01f)
 		{
 			m_LanePosition.x = Mathf.SmoothDamp(thisTrans.position.x, m_LanePosition.x, ref m_currentVelocity, smoothTime);
-			m_deathAnimation = (m_LanePositionXDiff < 0f) ? DeathAnimSwipeLeft : DeathAnimSwipeRight;
+			m_deathAnimation = (posDiffX < 0f) ? DeathAnimSwipeLeft : DeathAnimSwipeRight;
 		}
 		else
 		{
@@ -1359,12 +1358,12 @@ public class Player : MonoSingleton<Player>
 		if (m_SlideTime > 0f)
 		{
 			m_SlideTime -= deltaTime;
-			// Layers 8 and 16 stay non-colliding until the slide timer runs out; this must mirror
-			// the IgnoreLayerCollision call in UpdateSliding.
+			// The player layer and layer 16 stay non-colliding until the slide timer runs out; this
+			// must mirror the IgnoreLayerCollision call in UpdateSliding.
 			if (m_SlideTime < 0f)
 			{
 				m_SlideTime = 0f;
-				Physics.IgnoreLayerCollision(8, 16, false);
+				Physics.IgnoreLayerCollision((int)Layer.Player, 16, false);
 				m_StartSliding = false;
 				m_slideUnderCollider.Deactivate();
 			}
@@ -1376,11 +1375,11 @@ public class Player : MonoSingleton<Player>
 		float randomValue = VelteNorRandom.value;
 		
 		// The three impact sounds are picked with equal chance.
-		if(randomValue < 0.33333334f)
+		if(randomValue < 1f / 3f)
 		{
 			MonoSingleton<AudioManager>.inst.Play(m_AudioDashBoostImpact1, 0, null, 1f, collider.transform.position);
 		}
-		else if(randomValue < 0.6666667f)
+		else if(randomValue < 2f / 3f)
 		{
 			MonoSingleton<AudioManager>.inst.Play(m_AudioDashBoostImpact2, 0, null, 1f, collider.transform.position);
 		}

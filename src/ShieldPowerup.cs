@@ -46,11 +46,13 @@ class ShieldPowerup : MonoSingleton<ShieldPowerup>
 	{
 		// The component and its camera are switched together, so IsActive also reports whether the
 		// overlay is drawing.
-		enabled = m_camera.enabled = enabled = true;
+		enabled = true;
+		m_camera.enabled = true;
 	}
 
 	public void Deactivate ()
 	{
-		enabled = m_camera.enabled = enabled = false;
+		enabled = false;
+		m_camera.enabled = false;
 	}
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 public class SpawnAnimationManager : MonoSingleton<SpawnAnimationManager>
 {
     private BetterList<SpawnAnimation> m_animations = new BetterList<SpawnAnimation>();
-    private Hashtable sm_tweenHash = LeanTween.h(new object[] { "ease", LeanTweenType.spring, "loopType", LeanTweenType.once });
+    private Hashtable m_tweenHash = LeanTween.h(new object[] { "ease", LeanTweenType.spring, "loopType", LeanTweenType.once });
 
     public void RegisterAnimation(SpawnAnimation animation)
     {
@@ -43,7 +43,7 @@ public class SpawnAnimationManager : MonoSingleton<SpawnAnimationManager>
                 animation.gameObject.SetActive(true);
 
                 // A half-second spring tween back to the stored full scale.
-                LeanTween.scale(animation.gameObject, animation.targetScale, 0.5f, sm_tweenHash);
+                LeanTween.scale(animation.gameObject, animation.targetScale, 0.5f, m_tweenHash);
 
                 m_animations[i] = m_animations[--m_animations.size];
                 // The swapped-in entry now sits at index i and must be checked on this same pass.
