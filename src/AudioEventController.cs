@@ -14,7 +14,7 @@ public class AudioEventController : MonoSingleton<AudioEventController>
     float m_beatDuration;
     bool m_isInPingPong;
     FrontendMusicManager m_frontendMusicManagerScript;
-    int m_beatPerBar;
+    int m_beatInBar;
     
     public void RegisterEventScript(AudioTransform script)
     {
@@ -34,14 +34,14 @@ public class AudioEventController : MonoSingleton<AudioEventController>
         }
         else
         {
-            GameObject m_frontendMusicManager = GameObject.Find("FrontendMusicManager");
-            if (m_frontendMusicManager == null)
+            GameObject frontendMusicManager = GameObject.Find("FrontendMusicManager");
+            if (frontendMusicManager == null)
             {
                 this.enabled = false;
                 throw new UnityException("Could not find Track.inst or FrontendMusicManager for beat detection.");
             }
 
-            m_frontendMusicManagerScript = m_frontendMusicManager.GetComponent<FrontendMusicManager>();
+            m_frontendMusicManagerScript = frontendMusicManager.GetComponent<FrontendMusicManager>();
             if (m_frontendMusicManagerScript == null)
             {
                 this.enabled = false;
@@ -89,11 +89,11 @@ public class AudioEventController : MonoSingleton<AudioEventController>
         }
 
         // Starting from 0, the counter runs 1, 2, 3, 0, 1…, keeping a 4/4 bar in the range 0–3.
-        m_beatPerBar++;
-        if (m_beatPerBar > 3)
+        m_beatInBar++;
+        if (m_beatInBar > 3)
         {
             // restart 4/4 beat bar
-            m_beatPerBar -= 4;
+            m_beatInBar -= 4;
         }
 
         m_beatStartTime = Time.time;
@@ -119,7 +119,7 @@ public class AudioEventController : MonoSingleton<AudioEventController>
         for (int i = 0; i < audioEventScripts.Count; ++i)
         {
             AudioTransform script = audioEventScripts[i];
-            script.BeatUpdate(pingPong, m_isInPingPong, m_beatPerBar);
+            script.BeatUpdate(pingPong, m_isInPingPong, m_beatInBar);
         }
     }
 }

@@ -53,7 +53,7 @@ class AudioEventEmissiveController : MonoBehaviour
 
     TrackChunk m_chunk;
     float m_beatTime;
-    float m_beatFrequency;
+    float m_beatDuration;
     float m_alpha;
     int m_tintColorIndex;
 
@@ -108,9 +108,9 @@ class AudioEventEmissiveController : MonoBehaviour
 
         // For example, 120 bpm with offset 2 and frequency 1 fires first at timeUntilStart + 1 s,
         // then every 0.5 s.
-        m_beatFrequency = 60f / m_chunk.chunkAudio.bpm;
+        m_beatDuration = 60f / m_chunk.chunkAudio.bpm;
         CancelInvoke();
-        InvokeRepeating("OnTheBeat", m_chunk.chunkAudio.timeUntilStart + m_beatFrequency * offset, m_beatFrequency * frequency);
+        InvokeRepeating("OnTheBeat", m_chunk.chunkAudio.timeUntilStart + m_beatDuration * offset, m_beatDuration * frequency);
     }
 
     void OnDestroy()
@@ -129,9 +129,9 @@ class AudioEventEmissiveController : MonoBehaviour
             m_chunk = chunk;
         }
 
-        if (m_beatFrequency <= 0) return;
+        if (m_beatDuration <= 0) return;
         // Alpha falls from 1 to 0 across one beat after each OnTheBeat.
-        float pingPong = 1f - Mathf.Clamp01((Time.time - m_beatTime) / m_beatFrequency);
+        float pingPong = 1f - Mathf.Clamp01((Time.time - m_beatTime) / m_beatDuration);
         
         foreach (KeyValuePair<Material, Material> pair in m_sharedMaterials)
         {

@@ -47,16 +47,16 @@ public class ChunkDatabase
     public List<ChunkMetaData> CreateSequence(int numEasy, int numMedium)
     {
         // Randomize the track order.
-        List<ChunkMetaData> sortedSequence = _allChunks.OrderBy(x => rnd.Next()).ToList();
+        List<ChunkMetaData> shuffledSequence = _allChunks.OrderBy(x => rnd.Next()).ToList();
 
         // Prevent duplicates of songs.
         List<string> usedChunks = new List<string>();
         // The first occurrence of each artist and song pair in the shuffled order wins, so which
         // difficulty or scenery entry survives is random.
         List<ChunkMetaData> workingSequence = new List<ChunkMetaData>();
-        for(int i = 0; i < sortedSequence.Count; i++)
+        for(int i = 0; i < shuffledSequence.Count; i++)
         {
-            ChunkMetaData chunk = sortedSequence[i];
+            ChunkMetaData chunk = shuffledSequence[i];
             // Artist and song are joined with no separator, so "AB"+"C" and "A"+"BC" count as the
             // same song.
             string combinedString = chunk.Artist + chunk.Song;

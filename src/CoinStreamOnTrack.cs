@@ -62,8 +62,7 @@ public class CoinStreamOnTrack : OnTrack
 		MeshRenderer lineRendererRenderer = lineRendererObject.AddComponent<MeshRenderer>();
 		lineRendererRenderer.material = overlay ? LineRendererMaterialOverlay : LineRendererMaterial;
 		lineRendererRenderer.receiveShadows = lineRendererRenderer.castShadows = false;
-		CustomLineRenderer lineRenderer = lineRendererObject.AddComponent<CustomLineRenderer>();
-		return lineRenderer;
+		return lineRendererObject.AddComponent<CustomLineRenderer>();
 	}
 
 	// Init / Deinit methods
@@ -222,8 +221,7 @@ public class CoinStreamOnTrack : OnTrack
 				if (node1Pos.z >= playerLocalPos.z && node2Pos.z < playerLocalPos.z)
 				{
 					newNodePosition = ClosestPointOnLine(node1Pos, node2Pos, playerLocalPos);
-					Vector3 vector = node2Pos - node1Pos;
-					forward = vector.normalized;
+					forward = (node2Pos - node1Pos).normalized;
 
 					float nodeSqrDist = (newNodePosition - playerLocalPos).sqrMagnitude;
 					float lineRadius = (baseLineWidth * 0.5f) * colliderWidthMultiplier;

@@ -151,7 +151,7 @@ public class Track : MonoSingleton<Track>
 
 	public string getDisplayableTrackInfo ()
 	{
-		return string.Empty + m_chunkNumber.ToString() + ". " + (currentChunk != null ? currentChunk.name : "no current chunk");
+		return m_chunkNumber.ToString() + ". " + (currentChunk != null ? currentChunk.name : "no current chunk");
 	}
 
 	public Vector3 GetLanePosition (TrackLane lane)
@@ -211,8 +211,8 @@ public class Track : MonoSingleton<Track>
 		int n = this.spawnAnimationDistances.Count;
 		for (int i = 0; i < n; i++)
 		{
-			float sq = this.spawnAnimationDistances[i];
-			this.spawnAnimationDistances[i] = sq*sq;
+			float distance = this.spawnAnimationDistances[i];
+			this.spawnAnimationDistances[i] = distance*distance;
 		}
 
 		this.startSignal = true;
