@@ -63,8 +63,8 @@ public class DebugMenu : MonoBehaviour {
 
 		private float m_y;
 
-		public Menu (string t) {
-			m_title = t;
+		public Menu (string title) {
+			m_title = title;
 			m_parent = null;
 
 			m_submenus = new List <MenuButton>();

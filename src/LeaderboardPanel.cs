@@ -145,10 +145,9 @@ public class LeaderboardPanel : PanelBase
 
 		// Runs asynchronously and only logs; the feed dialog does not wait for it.
 		FB.API ("/me/permissions", Facebook.HttpMethod.GET, GotPermissions, new Dictionary<string, string>());
-		string feedLink = link;
 		FB.Feed (
 			"",
-			feedLink,
+			link,
 			"Pop Dash",
 			"You gotta check out Pop Dash!",
 			"Jump, dash, and dodge through an ever-expanding world of colorful parodies of movies, television, and pop culture. Test your rhythm to the beats of dozens of catchy songs by top pop artists!",

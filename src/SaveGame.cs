@@ -128,15 +128,14 @@ public static class SaveGame
     public static DateTime GetLastStartupDateTime() {
         var prefs = PlayerPrefs.GetString(kLastStartupDateTime, "2014:1:1");
         var parts = prefs.Split(':');
-        var retVal = new DateTime(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]));
-        return retVal;
+        return new DateTime(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]));
     }
 
     public static void SetLastStartupDateTime() {
-        DateTime notabeDateTime = DateTime.Now;
+        DateTime now = DateTime.Now;
         // Only the local calendar date is kept; the time of day is dropped. Two startups on the
         // same local day therefore store the same string.
-        PlayerPrefs.SetString(kLastStartupDateTime, notabeDateTime.Year + ":" + notabeDateTime.Month + ":" + notabeDateTime.Day);
+        PlayerPrefs.SetString(kLastStartupDateTime, now.Year + ":" + now.Month + ":" + now.Day);
     }
 
     /// <summary>
@@ -387,9 +386,9 @@ public static class SaveGame
       return PlayerPrefs.GetString(kLastIAPAttemptPurchaseLocation);
     }
 
-    public static void SetLastIAPAttemptPurchaseLocation(string errorData)
+    public static void SetLastIAPAttemptPurchaseLocation(string purchaseLocation)
     {
-      PlayerPrefs.SetString(kLastIAPAttemptPurchaseLocation, errorData);
+      PlayerPrefs.SetString(kLastIAPAttemptPurchaseLocation, purchaseLocation);
     }
 
     public static bool GetCompletedTutorial()
@@ -977,7 +976,7 @@ public static class SaveGame
     public static string GetCostume() {
       // When no costume has been chosen, the default costume name is returned with its spaces
       // removed. This keeps it in the same space-free form as stored names.
-      return PlayerPrefs.GetString(kCostume, CharacterCostumeView.DefaultCostume.Replace((" "), string.Empty));
+      return PlayerPrefs.GetString(kCostume, CharacterCostumeView.DefaultCostume.Replace(" ", string.Empty));
     }
 
     public static void SetCostumeBought(string costumeName) {

@@ -46,6 +46,6 @@ namespace VelteNor.Analytics.Events
 		/// send happens in the constructor, this does not change what was sent there.
 		/// </summary>
 		public void changeAnalyticsRecordLevel(int level)
-		{ ((Dictionary<string, object>) analyticsRecord.Data)["level"] = level; }
+		{ analyticsRecord.Data["level"] = level; }
 	}
 }

@@ -61,8 +61,8 @@ namespace VelteNor.Analytics.Events
 				string receiptTransactionID = null;
 				if (data.ContainsKey("iap_transaction_id")) { receiptTransactionID = (string) data["iap_transaction_id"]; }
 
-				string unusedValue = null;
-				if (data.ContainsKey("iap_receipt")) { unusedValue = (string) data["iap_receipt"]; }
+				string iapReceipt = null;
+				if (data.ContainsKey("iap_receipt")) { iapReceipt = (string) data["iap_receipt"]; }
 
 				int attemptDidSucceed = 0;
 				if (data.ContainsKey("attempt_did_succeed")) { attemptDidSucceed = (int) data["attempt_did_succeed"]; }
@@ -82,23 +82,23 @@ namespace VelteNor.Analytics.Events
 				}
 
 				Debug.Log("REAL MONEY CURRENCY : " + currencyCost + " " + currencyCode);
-				uint num = 0;
-				string number;
+				uint parsedCost = 0;
+				string costDigits;
 				try
 				{
 					// Every non-digit is stripped, so "$4.99" becomes 499. A null cost throws
-					// inside this try, and num stays 0.
-					number = System.Text.RegularExpressions.Regex.Replace(currencyCost, "[^0-9]", string.Empty);
+					// inside this try, and parsedCost stays 0.
+					costDigits = System.Text.RegularExpressions.Regex.Replace(currencyCost, "[^0-9]", string.Empty);
 					// An empty digit string or a value above uint range fails TryParse and gives
 					// 0.
-					if (!uint.TryParse(number, out num)) { num = 0; }
+					if (!uint.TryParse(costDigits, out parsedCost)) { parsedCost = 0; }
 				}
 				catch (Exception)
 				{ }
 				// Values above int.MaxValue wrap to negative in this cast.
-				int parsedRealMoneyCurrencyCost = (int) num;
+				int parsedRealMoneyCurrencyCost = (int) parsedCost;
 
-				Debug.Log("PARSED INTEGER CURRENCY : " + num + " => " + parsedRealMoneyCurrencyCost);
+				Debug.Log("PARSED INTEGER CURRENCY : " + parsedCost + " => " + parsedRealMoneyCurrencyCost);
 
 				int virtualCurrencyPurchased = 0;
 				string virtualCurrencyPurchasedName = null;
@@ -232,7 +232,7 @@ namespace VelteNor.Analytics.Events
 					// signature.
 					dataBuilder.AddParam("transactionServer", "GOOGLE")
 								.AddParam("transactionReceipt", jsonVersionOfReceiptData)
-								.AddParam("transactionReceiptSignature", unusedValue);
+								.AddParam("transactionReceiptSignature", iapReceipt);
 
 					if (KillSwitch.deltadnaTelemetryLevel >= KillSwitch.MINIMAL_TELEMETRY)
 					{ Singleton<DDNA>.Instance.RecordEvent("transaction", dataBuilder); }
